@@ -1,0 +1,146 @@
+namespace NorvoNo.Views {
+    
+    
+    public partial class FooterView : global::Xamarin.Forms.ContentView {
+        
+        private readonly global::NorvoNo.Services.Navigation.INavigationService _navigationService;
+        
+        private readonly global::NorvoNo.Services.Settings.ISettingsService _settingsService;
+        
+        private readonly int userId;
+        
+        /// <summary>
+        /// Highlights whichever tab App.ActiveFooterTab names, so each page that hosts a new footer
+        /// shows the tab set by the last tap.
+        /// </summary>
+        public FooterView() {
+            this.InitializeComponent();
+            this._navigationService = ViewModels.Base.ViewModelLocator.Resolve<Services.Navigation.INavigationService>();
+            this._settingsService = ViewModels.Base.ViewModelLocator.Resolve<Services.Settings.ISettingsService>();
+            // UserId is read once here, so a sign-in or sign-out after this view is built is not
+            // seen by the tap handlers until a new footer is created. Zero is treated as signed
+            // out.
+            this.userId = System.Convert.ToInt32(this._settingsService.UserId);
+            // Each case returns early, so Reset runs only when the active tab matches none of the
+            // four, leaving every tab in its unselected look.
+            switch (App.ActiveFooterTab) {
+                case Helpers.ActiveTab.Home:
+                    this.home.Source = "home_selected";
+                    this.homeLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.homeBar.IsVisible = true;
+                    return;
+                case Helpers.ActiveTab.Notification:
+                    this.notification.Source = "notification_selected";
+                    this.notificationLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.notificationBar.IsVisible = true;
+                    return;
+                case Helpers.ActiveTab.BookShelf:
+                    this.bookshelf.Source = "bookshelf_selected";
+                    this.bookshelfLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.bookshelfBar.IsVisible = true;
+                    return;
+                case Helpers.ActiveTab.Profile:
+                    this.profile.Source = "profile_selected";
+                    this.profileLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.profileBar.IsVisible = true;
+                    return;
+            }
+            this.Reset();
+        }
+        
+        /// <summary>
+        /// Every tap handler first clears all four tabs, then marks its own, so at most one tab is
+        /// highlighted at a time.
+        /// </summary>
+        private async void Home_Tapped(object sender, global::System.EventArgs e) {
+            this.Reset();
+            this.home.Source = "home_selected";
+            this.homeLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.homeBar.IsVisible = true;
+            // The shared active tab is set before navigating so the footer on the next page comes
+            // up with this tab selected.
+            App.ActiveFooterTab = Helpers.ActiveTab.Home;
+            // IsBusy is set on the page being left, before the await, so it shows busy while the
+            // next page loads.
+            this._navigationService.CurrentPageViewModel.IsBusy = true;
+            await _navigationService.NavigateToAsync<ViewModels.MainPageViewModel>();
+        }
+        
+        private async void Notifications_Tapped(object sender, global::System.EventArgs e) {
+            this.Reset();
+            this.notification.Source = "notification_selected";
+            this.notificationLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.notificationBar.IsVisible = true;
+            App.ActiveFooterTab = Helpers.ActiveTab.Notification;
+            // A signed-out user is sent to sign-in instead, and the tab still shows as active
+            // meanwhile.
+            if ((this.userId != 0)) {
+                this._navigationService.CurrentPageViewModel.IsBusy = true;
+                await this._navigationService.NavigateToAsync<ViewModels.NotificationViewModel>();
+            }
+            else {
+                Helpers.BookViewNavigationParam param = new Helpers.BookViewNavigationParam();
+                // The navigation type tells sign-in which page to open once the user has signed
+                // in.
+                param.NavigationType = Helpers.NavigationTypes.FromFooterNotification;
+                this._navigationService.CurrentPageViewModel.IsBusy = true;
+                await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
+            }
+        }
+        
+        private async void Bookshelf_Tapped(object sender, global::System.EventArgs e) {
+            this.Reset();
+            this.bookshelf.Source = "bookshelf_selected";
+            this.bookshelfLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.bookshelfBar.IsVisible = true;
+            App.ActiveFooterTab = Helpers.ActiveTab.BookShelf;
+            if ((this.userId != 0)) {
+                this._navigationService.CurrentPageViewModel.IsBusy = true;
+                await this._navigationService.NavigateToAsync<ViewModels.BookShelfViewModel>();
+            }
+            else {
+                Helpers.BookViewNavigationParam param = new Helpers.BookViewNavigationParam();
+                param.NavigationType = Helpers.NavigationTypes.FromFooterBookShelf;
+                this._navigationService.CurrentPageViewModel.IsBusy = true;
+                await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
+            }
+        }
+        
+        private async void Profile_Tapped(object sender, global::System.EventArgs e) {
+            this.Reset();
+            this.profile.Source = "profile_selected";
+            this.profileLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.profileBar.IsVisible = true;
+            App.ActiveFooterTab = Helpers.ActiveTab.Profile;
+            if ((this.userId != 0)) {
+                this._navigationService.CurrentPageViewModel.IsBusy = true;
+                await this._navigationService.NavigateToAsync<ViewModels.MyProfileViewModel>();
+            }
+            else {
+                Helpers.BookViewNavigationParam param = new Helpers.BookViewNavigationParam();
+                param.NavigationType = Helpers.NavigationTypes.FromFooterProfile;
+                this._navigationService.CurrentPageViewModel.IsBusy = true;
+                await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
+            }
+        }
+        
+        /// <summary>
+        /// Puts all four tabs back to the plain icon, black label and hidden underline. Image names
+        /// must match the resource names the XAML uses.
+        /// </summary>
+        public void Reset() {
+            this.home.Source = "home";
+            this.homeLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.homeBar.IsVisible = false;
+            this.notification.Source = "notification";
+            this.notificationLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.notificationBar.IsVisible = false;
+            this.bookshelf.Source = "bookshelf";
+            this.bookshelfLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.bookshelfBar.IsVisible = false;
+            this.profile.Source = "profile";
+            this.profileLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.profileBar.IsVisible = false;
+        }
+    }
+}

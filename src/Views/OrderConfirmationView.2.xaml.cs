@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace NorvoNo.Views
+{
+    public partial class OrderConfirmationView : ContentPage
+    {
+    }
+}
