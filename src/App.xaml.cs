@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using NorvoNo.ViewModels;
 using NorvoNo.Helpers;
 using NorvoNo.Database;
+using NorvoNo.Services.MasterData;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -32,6 +33,8 @@ namespace NorvoNo
             // InitializeComponent must run after Device.SetFlags, because the experimental
             // controls have to be enabled before any XAML that uses them loads.
             InitializeComponent();
+            // The page template with header and footer that BookDetailsView uses.
+            Resources.Add("PageTemplate", new ControlTemplate(CreatePageTemplateLayout));
 
             InitApp();
         }
@@ -44,6 +47,7 @@ namespace NorvoNo
             {
                 _settingsService = ViewModelLocator.Resolve<ISettingsService>();
                 ElneraDatabase = ViewModelLocator.Resolve<INorvoNoDatabase>();
+                ViewModelLocator.Resolve<MasterDataService>().Start();
                 CartItems = new List<ShoppingCartItemModel>();
                 // An empty string, not null, marks that no delivery agent is chosen.
                 SelectedDeliveryAgent = string.Empty;

@@ -19,6 +19,7 @@ namespace NorvoNo.ViewModels
         private readonly INavigationService _navigationService;
         private readonly ISettingsService _settingsService;
         private readonly IProfileInfoService _profileInfoService;
+        private int _addressId;
         private ValidatableObject<string> fullName;
         private ValidatableObject<string> mobileNumber;
         private ValidatableObject<string> addressLine1;
@@ -154,6 +155,7 @@ namespace NorvoNo.ViewModels
             IsBusy = true;
 
             UserAddressModel userAddress = new UserAddressModel();
+            userAddress.AddressId = _addressId;
             userAddress.UserId = _settingsService.UserId;
             userAddress.Fullname = FullName.Value; 
             userAddress.MobileNum = MobileNumber.Value;
@@ -233,6 +235,13 @@ namespace NorvoNo.ViewModels
                 // A failed cast or a null argument falls into the catch, leaving both types
                 // unselected and the title unchanged.
                 UserAddressModel userAddressModel = (UserAddressModel)navigationData;
+                // A non-zero AddressId is an existing address to edit: the form starts with it.
+                _addressId = userAddressModel.AddressId;
+                FullName.Value = userAddressModel.Fullname;
+                MobileNumber.Value = userAddressModel.MobileNum;
+                AddressLine1.Value = userAddressModel.Address1;
+                City.Value = userAddressModel.Locality;
+                PostalCode = userAddressModel.PostalCode;
                 switch (userAddressModel.AddressType)
                 {
                     case AddressType.billing:

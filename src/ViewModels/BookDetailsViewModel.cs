@@ -207,9 +207,8 @@ namespace NorvoNo.ViewModels
                     ReviewInfoModel model = new ReviewInfoModel();
                     model.Name = f.Name;
                     model.Subject = f.Subject;
-                    // CreatedAt is parsed as a tick count (100 ns units), not epoch seconds; e.g.
-                    // "864000000000" formats as "January 02, 0001".
-                    model.CreatedAt = new DateTime(Convert.ToInt32(f.CreatedAt)).ToString("MMMM dd, yyyy");
+                    // CreatedAt is Unix seconds; e.g. "86400" formats as "January 02, 1970".
+                    model.CreatedAt = DateTimeOffset.FromUnixTimeSeconds(Convert.ToInt64(f.CreatedAt)).UtcDateTime.ToString("MMMM dd, yyyy");
                     model.Review = f.Review;
                     ReviewInfo.Add(model);
                 });
@@ -287,11 +286,6 @@ namespace NorvoNo.ViewModels
         /// </summary>
         private async Task ExecuteAddToCartCommand()
         {
-            // The product is marked as added before the seller check, so a rejected book still
-            // shows "Added to cart".
-            SelectedProduct.IsAddedToCart = true;
-            SelectedProduct.AddToCartText = "Added to cart";
-
             var previousSelelectedVendor = App.SelectedDeliveryAgent;
             if (!string.IsNullOrEmpty(previousSelelectedVendor))
             {
@@ -304,6 +298,9 @@ namespace NorvoNo.ViewModels
             // Set only after the check passes, so the first accepted book fixes the seller for
             // later additions.
             App.SelectedDeliveryAgent = SelectedProduct.SoldBy;
+            // The product is marked as added only once the seller check has passed.
+            SelectedProduct.IsAddedToCart = true;
+            SelectedProduct.AddToCartText = "Added to cart";
 
             AddItemsToCart addItemsToCart = new AddItemsToCart();
             addItemsToCart.ProductInfoModel = SelectedProduct;

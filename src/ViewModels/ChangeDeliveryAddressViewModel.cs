@@ -43,6 +43,8 @@ namespace NorvoNo.ViewModels
 
             AddNewAddres = new Command(async () => await ExecuteAddNewAddres(), () => !IsBusy);
             ChangeDefaultAddress = new Command<int>(async (x) => await ExecuteChangeDefaultAddress(x), (x) => !IsBusy);
+            RemoveDeliveryAddress = new Command<int>(async (x) => await ExecuteRemoveDeliveryAddress(x), (x) => !IsBusy);
+            EditDeliveryAddress = new Command<int>(async (x) => await _navigationService.NavigateToAsync<AddNewAdressViewModel>(AllDeliveryAddresses.First(w => w.AddressId == x)), (x) => !IsBusy);
         }
 
         public ObservableCollection<UserAddressModel> AllDeliveryAddresses
@@ -71,6 +73,10 @@ namespace NorvoNo.ViewModels
 
         public Command AddNewAddres { get; }
 
+        public Command RemoveDeliveryAddress { get; }
+
+        public Command EditDeliveryAddress { get; }
+
         /// <summary>
         /// When opened from order confirmation, that view model is passed as navigation data and
         /// supplies the address type; otherwise AddressTypeToChange keeps whatever was set before.
@@ -85,7 +91,7 @@ namespace NorvoNo.ViewModels
                 AddressTypeToChange = _orderConfirmationViewModel.AddressTypeToChange;
             }
 
-            if (AddressTypeToChange == AddressType.Billing)
+            if (AddressTypeToChange == AddressType.billing)
                 PageTitle = "Billing Addresses";
             else
                 PageTitle = "Delivery Addresses";
@@ -190,6 +196,12 @@ namespace NorvoNo.ViewModels
             IsBusy = false;
             return;
         }
+        private async Task ExecuteRemoveDeliveryAddress(int addressId)
+        {
+            if (await _profileInfoService.DeleteAddress(Convert.ToInt32(_userId), addressId) != null)
+                AllDeliveryAddresses.Remove(AllDeliveryAddresses.First(w => w.AddressId == addressId));
+        }
+
         private async Task ExecuteAddNewAddres()
         {
             var userAddress = new UserAddressModel();

@@ -62,8 +62,8 @@ namespace NorvoNo.ViewModels
             LogOut = new Command(async () => await ExecuteLogOut(), () => !IsBusy);
         }
         /// <summary>
-        /// If the service returns null the model is left as it was. Address is read without a null
-        /// check, so a user with no address throws.
+        /// If the service returns null the model is left as it was. A user with no default address
+        /// keeps UserHaventDefaultAddress.
         /// </summary>
         private async Task LoadDefaultDetails(int userId)
         {
@@ -79,6 +79,8 @@ namespace NorvoNo.ViewModels
                 this.UserInfoModel.PhoneNumber = userInf.PhoneNumber;
                 this.UserInfoModel.MobileNumber = userInf.MobileNumber;
                 this.UserInfoModel.Gender = userInf.Gender;
+                if (userInf.Address == null)
+                    return;
 
                 var userAddress = new UserAddressModel()
                 {

@@ -10,6 +10,8 @@ namespace NorvoNo.Views
         public BookDetailsView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(detailHeadings, CreateDetailHeadingTemplate());
+            BindableLayout.SetItemTemplate(reviews, new DataTemplate(() => new ReviewItemTemplate().LoadDataTemplate()));
         }
 
         /// <summary>

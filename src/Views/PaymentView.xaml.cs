@@ -22,28 +22,22 @@ namespace NorvoNo.Views
         {
             labelLoading.IsVisible = true;
             // The success marker is checked before the page loads, so the cart is emptied and
-            // navigation home starts without waiting for the response.
+            // the payment status shows without waiting for the response.
             if (e.Url.Contains("elnera_app_sampath_complete"))
             {
                 App.CartItems.Clear();
-                _navigationService.NavigateToAsync<MainPageViewModel>();
+                _navigationService.NavigateToAsync<PaymentStatusViewModel>(true);
             }
 
         }
         private void webviewNavigated(object sender, WebNavigatedEventArgs e)
         {
             labelLoading.IsVisible = false;
-            // The failure marker only returns home and leaves the cart untouched.
+            // The failure marker shows the payment status and leaves the cart untouched; the
+            // success marker was handled while navigating.
             if (e.Url.Contains("elnera_app_sampath_incomplete"))
             {
-                _navigationService.NavigateToAsync<MainPageViewModel>();
-            }
-            // An "_incomplete" URL never matches this check, because "sampath_incomplete" does not
-            // contain "sampath_complete".
-            if (e.Url.Contains("elnera_app_sampath_complete"))
-            {
-                App.CartItems.Clear();
-                _navigationService.NavigateToAsync<MainPageViewModel>();
+                _navigationService.NavigateToAsync<PaymentStatusViewModel>(false);
             }
 
         }

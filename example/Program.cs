@@ -1,0 +1,64 @@
+// The start: does the phone platform's part on the stand-in host (stubs/Host), starts the app,
+// waits for the home page and prints the page as text. Lines typed on standard input then act as
+// the user: "tap TEXT", "type PLACEHOLDER = TEXT", "answer yes|no", "back"; an empty line or the
+// end of input quits.
+using System;
+using System.Linq;
+using NorvoNo;
+using NorvoNo.Host;
+using NorvoNo.ViewModels;
+using NorvoNo.Views;
+using Xamarin.Forms;
+
+PhoneHost.Init();
+var app = new App();
+PhoneHost.Start(app);
+PhoneHost.Pump(() => PhoneHost.CurrentPage is MainPageView page && !((MainPageViewModel)page.BindingContext).IsBusy);
+PhoneHost.RunUntilIdle();
+Show();
+
+string line;
+while (!string.IsNullOrWhiteSpace(line = Console.ReadLine()))
+{
+    var command = line.Trim().Split(' ', 2);
+    var argument = command.Length > 1 ? command[1] : string.Empty;
+    try
+    {
+        switch (command[0])
+        {
+            case "tap":
+                PhoneHost.TapText(argument);
+                break;
+            case "type":
+                var parts = argument.Split(" = ", 2);
+                PhoneHost.Enter(PhoneHost.Find<InputView>(v => v.Placeholder == parts[0]), parts[1]);
+                break;
+            case "answer":
+                PhoneHost.AlertAnswer = argument == "yes";
+                break;
+            case "back":
+                PhoneHost.CurrentPage.Navigation.PopAsync();
+                break;
+            default:
+                Console.WriteLine("Commands: tap TEXT, type PLACEHOLDER = TEXT, answer yes|no, back");
+                continue;
+        }
+        PhoneHost.RunUntilIdle();
+    }
+    catch (Exception exception)
+    {
+        Console.WriteLine($"! {exception.Message}");
+    }
+    Show();
+}
+
+static void Show()
+{
+    foreach (var alert in PhoneHost.Alerts)
+    {
+        Console.WriteLine($"Alert: {alert}");
+    }
+    PhoneHost.ClearAlerts();
+    Console.WriteLine($"== {PhoneHost.CurrentPage.GetType().Name}");
+    Console.WriteLine(PhoneHost.Describe());
+}

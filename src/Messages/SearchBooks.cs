@@ -1,0 +1,7 @@
+namespace NorvoNo.Messages
+{
+    public class SearchBooks
+    {
+        public string SearchKey { get; set; }
+    }
+}
