@@ -74,6 +74,8 @@ namespace NorvoNo.Host
 
         // Runs posted work until `until` holds. The timeout only guards against a hang: it throws.
         // Exceptions thrown by posted work (for example from async void handlers) surface here.
+        private static readonly TimeSpan _slice = TimeSpan.FromMilliseconds(10);
+
         public void Pump(Func<bool> until, TimeSpan timeout)
         {
             Attach();
@@ -97,7 +99,8 @@ namespace NorvoNo.Host
                 {
                     throw new TimeoutException($"The main loop did not reach the expected state within {timeout}.");
                 }
-                if (_queue.TryTake(out var next, left))
+                // Waits in short slices: `until` may also turn true off the loop (a task finishing on the pool).
+                if (_queue.TryTake(out var next, left < _slice ? left : _slice))
                 {
                     next.Callback(next.State);
                 }
