@@ -27,22 +27,8 @@ namespace NorvoNo.DataStore
 
         public async Task<List<BookInfo>> GetBooks(List<int> ids)
         {
-            if (ids == null || ids.Count == 0)
-            {
-                return new List<BookInfo>();
-            }
-
-            var distinctIds = ids.Distinct().ToList();
-            var connection = await _database.GetConnection().ConfigureAwait(false);
-            var books = await connection.Table<BookInfo>().Where(b => distinctIds.Contains(b.ServerId)).ToListAsync().ConfigureAwait(false);
-
-            string placeholders = string.Join(",", distinctIds.Select(i => "?"));
-            object[] args = distinctIds.Cast<object>().ToArray();
-            var categories = await connection.QueryAsync<BookCategoryInfo>(
-                "SELECT * FROM BookCategoryInfo WHERE BookInfoServerId IN (" + placeholders + ") ORDER BY rowid", args).ConfigureAwait(false);
-            var authors = await connection.QueryAsync<BookAuthorInfo>(
-                "SELECT * FROM BookAuthorInfo WHERE BookInfoServerId IN (" + placeholders + ") ORDER BY rowid", args).ConfigureAwait(false);
-            return FillLinks(books, categories, authors);
+            var books = await GetBooks().ConfigureAwait(false);
+            return books.Where(b => ids.Contains(b.ServerId)).ToList();
         }
 
         private static List<BookInfo> FillLinks(List<BookInfo> books, List<BookCategoryInfo> categories, List<BookAuthorInfo> authors)

@@ -14,7 +14,6 @@ namespace NorvoNo.DataStore
         {
             return items
                 .OrderBy(i => name(i) ?? string.Empty, StringComparer.OrdinalIgnoreCase)
-                .ThenBy(i => name(i) ?? string.Empty, StringComparer.Ordinal)
                 .ToList();
         }
 

@@ -57,10 +57,6 @@ namespace NorvoNo.Database
 
         public async Task SaveMasterData(List<AuthorInfo> authors, List<CategoryInfo> categories, List<BookInfo> books)
         {
-            authors = authors ?? new List<AuthorInfo>();
-            categories = categories ?? new List<CategoryInfo>();
-            books = books ?? new List<BookInfo>();
-
             // New link rows, so the callers' objects are not changed and every link carries its book.
             var bookCategories = books
                 .SelectMany(b => (b.Categories ?? new List<BookCategoryInfo>())

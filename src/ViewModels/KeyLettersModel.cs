@@ -7,16 +7,16 @@ namespace NorvoNo.ViewModels
     /// </summary>
     public class KeyLettersModel : ViewModelBase
     {
-        private bool _isSelectedLetter;
+        private bool isSelectedLetter;
 
         public string Letter { get; set; }
 
         public bool IsSelectedLetter
         {
-            get => _isSelectedLetter;
+            get => isSelectedLetter;
             set
             {
-                _isSelectedLetter = value;
+                isSelectedLetter = value;
                 OnPropertyChanged(nameof(IsSelectedLetter));
             }
         }

@@ -13,12 +13,12 @@ namespace NorvoNo.ViewModels
     public class ProductInfoModel : ViewModelBase
     {
         private readonly INavigationService _navigationService;
-        private string _bookTitle;
-        private string _soldBy;
-        private int _nodeId;
-        private string _addToCartText;
-        private bool _isAddedToCart;
-        private int _addedQuantity;
+        private string bookTitle;
+        private string soldBy;
+        private int nodeId;
+        private string addToCartText;
+        private bool isAddedToCart;
+        private int addedQuantity;
 
         public ProductInfoModel(INavigationService navigationService)
         {
@@ -46,60 +46,60 @@ namespace NorvoNo.ViewModels
 
         public string BookTitle
         {
-            get => _bookTitle;
+            get => bookTitle;
             set
             {
-                _bookTitle = value;
+                bookTitle = value;
                 OnPropertyChanged(nameof(BookTitle));
             }
         }
 
         public string SoldBy
         {
-            get => _soldBy;
+            get => soldBy;
             set
             {
-                _soldBy = value;
+                soldBy = value;
                 OnPropertyChanged(nameof(SoldBy));
             }
         }
 
         public int NodeId
         {
-            get => _nodeId;
+            get => nodeId;
             set
             {
-                _nodeId = value;
+                nodeId = value;
                 OnPropertyChanged(nameof(NodeId));
             }
         }
 
         public string AddToCartText
         {
-            get => _addToCartText;
+            get => addToCartText;
             set
             {
-                _addToCartText = value;
+                addToCartText = value;
                 OnPropertyChanged(nameof(AddToCartText));
             }
         }
 
         public bool IsAddedToCart
         {
-            get => _isAddedToCart;
+            get => isAddedToCart;
             set
             {
-                _isAddedToCart = value;
+                isAddedToCart = value;
                 OnPropertyChanged(nameof(IsAddedToCart));
             }
         }
 
         public int AddedQuantity
         {
-            get => _addedQuantity;
+            get => addedQuantity;
             set
             {
-                _addedQuantity = value;
+                addedQuantity = value;
                 OnPropertyChanged(nameof(AddedQuantity));
             }
         }

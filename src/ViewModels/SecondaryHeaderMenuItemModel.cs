@@ -7,17 +7,17 @@ namespace NorvoNo.ViewModels
     /// </summary>
     public class SecondaryHeaderMenuItemModel : ViewModelBase
     {
-        private bool _isSelected;
+        private bool isSelected;
 
         public int MenuItemId { get; set; }
         public string MenuItemName { get; set; }
 
         public bool IsSelected
         {
-            get => _isSelected;
+            get => isSelected;
             set
             {
-                _isSelected = value;
+                isSelected = value;
                 OnPropertyChanged(nameof(IsSelected));
             }
         }

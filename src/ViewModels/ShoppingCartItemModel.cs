@@ -7,7 +7,7 @@ namespace NorvoNo.ViewModels
     /// </summary>
     public class ShoppingCartItemModel : ViewModelBase
     {
-        private int _addedQuantity;
+        private int addedQuantity;
 
         public int BookId { get; set; }
         public string BookTitle { get; set; }
@@ -18,10 +18,10 @@ namespace NorvoNo.ViewModels
 
         public int AddedQuantity
         {
-            get => _addedQuantity;
+            get => addedQuantity;
             set
             {
-                _addedQuantity = value;
+                addedQuantity = value;
                 OnPropertyChanged(nameof(AddedQuantity));
             }
         }
