@@ -7,7 +7,9 @@ namespace NorvoNo.Views {
         
         private readonly global::NorvoNo.Services.Settings.ISettingsService _settingsService;
         
-        private readonly int userId;
+        // Read at each tap, so a sign-in or log out after this view was built counts. Zero is
+        // treated as signed out.
+        private int userId => System.Convert.ToInt32(this._settingsService.UserId);
         
         /// <summary>
         /// Highlights whichever tab App.ActiveFooterTab names, so each page that hosts a new footer
@@ -17,10 +19,6 @@ namespace NorvoNo.Views {
             this.InitializeComponent();
             this._navigationService = ViewModels.Base.ViewModelLocator.Resolve<Services.Navigation.INavigationService>();
             this._settingsService = ViewModels.Base.ViewModelLocator.Resolve<Services.Settings.ISettingsService>();
-            // UserId is read once here, so a sign-in or sign-out after this view is built is not
-            // seen by the tap handlers until a new footer is created. Zero is treated as signed
-            // out.
-            this.userId = System.Convert.ToInt32(this._settingsService.UserId);
             // Each case returns early, so Reset runs only when the active tab matches none of the
             // four, leaving every tab in its unselected look.
             switch (App.ActiveFooterTab) {
@@ -53,6 +51,7 @@ namespace NorvoNo.Views {
         /// highlighted at a time.
         /// </summary>
         private async void Home_Tapped(object sender, global::System.EventArgs e) {
+            var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.home.Source = "home_selected";
             this.homeLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
@@ -61,12 +60,14 @@ namespace NorvoNo.Views {
             // up with this tab selected.
             App.ActiveFooterTab = Helpers.ActiveTab.Home;
             // IsBusy is set on the page being left, before the await, so it shows busy while the
-            // next page loads.
+            // next page loads, and is cleared once it has loaded, for when the user comes back.
             this._navigationService.CurrentPageViewModel.IsBusy = true;
             await _navigationService.NavigateToAsync<ViewModels.MainPageViewModel>();
+            leaving.IsBusy = false;
         }
         
         private async void Notifications_Tapped(object sender, global::System.EventArgs e) {
+            var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.notification.Source = "notification_selected";
             this.notificationLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
@@ -86,9 +87,11 @@ namespace NorvoNo.Views {
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
                 await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
             }
+            leaving.IsBusy = false;
         }
         
         private async void Bookshelf_Tapped(object sender, global::System.EventArgs e) {
+            var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.bookshelf.Source = "bookshelf_selected";
             this.bookshelfLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
@@ -104,9 +107,11 @@ namespace NorvoNo.Views {
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
                 await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
             }
+            leaving.IsBusy = false;
         }
         
         private async void Profile_Tapped(object sender, global::System.EventArgs e) {
+            var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.profile.Source = "profile_selected";
             this.profileLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
@@ -122,6 +127,7 @@ namespace NorvoNo.Views {
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
                 await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
             }
+            leaving.IsBusy = false;
         }
         
         /// <summary>
