@@ -20,6 +20,7 @@ namespace NorvoNo.ViewModels
         private readonly ISettingsService _settingsService;
         private readonly IProfileInfoService _profileInfoService;
         private int _addressId;
+        private bool _isDefault = true;
         private ValidatableObject<string> fullName;
         private ValidatableObject<string> mobileNumber;
         private ValidatableObject<string> addressLine1;
@@ -170,7 +171,7 @@ namespace NorvoNo.ViewModels
             if (IsBillingAddress)
             {
                 userAddress.AddressType = AddressType.billing;
-                userAddress.IsDefault = true;
+                userAddress.IsDefault = _isDefault;
                 // A null result from CreateNewAddress counts as failure; IsBusy must be reset here
                 // because this path returns early.
                 if (await _profileInfoService.CreateNewAddress(userAddress) == null)
@@ -183,7 +184,7 @@ namespace NorvoNo.ViewModels
             if (IsDeliveryAddress)
             {
                 userAddress.AddressType = AddressType.shipping;
-                userAddress.IsDefault = true;
+                userAddress.IsDefault = _isDefault;
                 // Reaching this point means the billing address, if chosen, is already saved, so a
                 // failure here leaves only the billing record created.
                 if (await _profileInfoService.CreateNewAddress(userAddress) == null)
@@ -235,8 +236,10 @@ namespace NorvoNo.ViewModels
                 // A failed cast or a null argument falls into the catch, leaving both types
                 // unselected and the title unchanged.
                 UserAddressModel userAddressModel = (UserAddressModel)navigationData;
-                // A non-zero AddressId is an existing address to edit: the form starts with it.
+                // A non-zero AddressId is an existing address to edit: the form starts with it, and
+                // it stays default or not as it was; a new address becomes the default.
                 _addressId = userAddressModel.AddressId;
+                _isDefault = _addressId == 0 || userAddressModel.IsDefault;
                 FullName.Value = userAddressModel.Fullname;
                 MobileNumber.Value = userAddressModel.MobileNum;
                 AddressLine1.Value = userAddressModel.Address1;

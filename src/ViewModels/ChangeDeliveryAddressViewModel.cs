@@ -180,13 +180,12 @@ namespace NorvoNo.ViewModels
                         // model instance before navigating back to it.
                         if (_orderConfirmationViewModel != null)
                         {
-                            _orderConfirmationViewModel.DeliveryAddress = selectedAddress;
-                            await _navigationService.NavigateToAsync<OrderConfirmationViewModel>();
+                            if (AddressTypeToChange == AddressType.billing)
+                                _orderConfirmationViewModel.BillingAddress = selectedAddress;
+                            else
+                                _orderConfirmationViewModel.DeliveryAddress = selectedAddress;
                         }
-                        else
-                        {
-                            await Application.Current.MainPage.Navigation.PopAsync();
-                        }
+                        await Application.Current.MainPage.Navigation.PopAsync();
 
                     }
                 }
