@@ -79,6 +79,7 @@ namespace NorvoNo.Tests
             Assert.Contains("Price: 18.50", Phone.Screen);
             Assert.Contains("Total: 30.50", Phone.Screen);
             Assert.False(cart.CartIsEmpty);
+            Assert.Equal(2, cart.CartItemCount);
 
             PhoneHost.ClearAlerts();
             PhoneHost.AlertAnswer = false;
@@ -88,6 +89,8 @@ namespace NorvoNo.Tests
 
             PhoneHost.AlertAnswer = true;
             Phone.Tap("Remove");
+            Assert.Equal(new[] { "Salt and Cedar" }, cart.ShoppingCartItems.Select(i => i.BookTitle));
+            Assert.Equal(1, cart.CartItemCount);
             Phone.Tap("Remove");
             Assert.True(cart.CartIsEmpty);
             Assert.Empty(App.CartItems);

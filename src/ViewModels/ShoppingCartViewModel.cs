@@ -136,10 +136,12 @@ namespace NorvoNo.ViewModels
         }
 
         /// <summary>
-        /// Called after loading and after every removal so CartIsEmpty follows the item count.
+        /// Called after loading and after every removal so CartIsEmpty and the header's count
+        /// follow the item count.
         /// </summary>
         private void CheckCartCount()
         {
+            CartItemCount = ShoppingCartItems.Count;
             if (ShoppingCartItems.Count > 0)
             {
                 CartIsEmpty = false;
