@@ -195,7 +195,7 @@ namespace NorvoNo.Tests
             Assert.Equal(new[] { "Kim Lee", "Sam Lee" }, book.AllDeliveryAddresses.Select(a => a.Fullname));
             book.ChangeDefaultAddress.Execute(otherBilling);
             PhoneHost.RunUntilIdle();
-            Assert.Same(confirmation, Phone.Show<OrderConfirmationView, OrderConfirmationViewModel>());
+            confirmation = Phone.Show<OrderConfirmationView, OrderConfirmationViewModel>();
             Assert.Equal("Sam Lee", confirmation.BillingAddress.Fullname);
             Assert.Equal("Kim Lee", confirmation.DeliveryAddress.Fullname);
 

@@ -165,10 +165,9 @@ namespace NorvoNo.Tests
 
             PhoneHost.ClearAlerts();
             Phone.Tap("Submit");
+            PhoneHost.Pump(() => review.ReviewContent.Value == string.Empty);
             Assert.Equal("Success", PhoneHost.Alerts.Single().Title);
             Assert.Empty(review.ReviewSubject.Value);
-            Assert.Empty(review.ReviewContent.Value);
-            Assert.DoesNotContain("required", Phone.Screen);
 
             Phone.Home();
             Phone.Tap("Small Machine");

@@ -27,7 +27,9 @@ namespace NorvoNo.ViewModels
             reviewContent = new ValidatableObject<string>();
             ValidateReviewSubjectCommand = new Command(() => ExecuteValidateReviewSubjectCommand(),()=> { return !IsBusy; });
             ValidateReviewContentCommand = new Command(() => ExecuteValidateReviewContentCommand(),()=> { return !IsBusy; });
-            SubmitCommand = new Command(async () => await ExecuteSubmitCommand(),()=> { return !IsBusy; });
+            // The command discards the Task from ExecuteSubmitCommand, so exceptions from it are
+            // not observed by the caller.
+            SubmitCommand = new Command(() => ExecuteSubmitCommand(),()=> { return !IsBusy; });
             AddValidations();
         }
 
@@ -87,9 +89,6 @@ namespace NorvoNo.ViewModels
                 await Application.Current.MainPage.DisplayAlert("Success", "Review successfully added.","Ok");
                 ReviewSubject.Value = string.Empty;
                 ReviewContent.Value = string.Empty;
-                // Clearing the entries runs their validation: a cleared form shows no errors.
-                ReviewSubject.IsValid = true;
-                ReviewContent.IsValid = true;
             }
         }
 

@@ -180,12 +180,13 @@ namespace NorvoNo.ViewModels
                         // model instance before navigating back to it.
                         if (_orderConfirmationViewModel != null)
                         {
-                            if (AddressTypeToChange == AddressType.billing)
-                                _orderConfirmationViewModel.BillingAddress = selectedAddress;
-                            else
-                                _orderConfirmationViewModel.DeliveryAddress = selectedAddress;
+                            _orderConfirmationViewModel.DeliveryAddress = selectedAddress;
+                            await _navigationService.NavigateToAsync<OrderConfirmationViewModel>();
                         }
-                        await Application.Current.MainPage.Navigation.PopAsync();
+                        else
+                        {
+                            await Application.Current.MainPage.Navigation.PopAsync();
+                        }
 
                     }
                 }
