@@ -1,7 +1,7 @@
 // The start: does the phone platform's part on the stand-in host (stubs/Host), starts the app,
 // waits for the home page and prints the page as text. Lines typed on standard input then act as
-// the user: "tap TEXT", "type PLACEHOLDER = TEXT", "answer yes|no", "back"; an empty line or the
-// end of input quits.
+// the user: "tap TEXT" (a picture by its name: "tap (name)"), "type PLACEHOLDER = TEXT",
+// "answer yes|no", "back"; an empty line or the end of input quits.
 using System;
 using System.Linq;
 using NorvoNo;
@@ -30,8 +30,9 @@ while (!string.IsNullOrWhiteSpace(line = Console.ReadLine()))
                 PhoneHost.TapText(argument);
                 break;
             case "type":
-                var parts = argument.Split(" = ", 2);
-                PhoneHost.Enter(PhoneHost.Find<InputView>(v => v.Placeholder == parts[0]), parts[1]);
+                var parts = argument.Split('=', 2);
+                var text = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+                PhoneHost.Enter(PhoneHost.Find<InputView>(v => v.Placeholder == parts[0].Trim()), text);
                 break;
             case "answer":
                 PhoneHost.AlertAnswer = argument == "yes";

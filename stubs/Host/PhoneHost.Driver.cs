@@ -216,6 +216,9 @@ namespace NorvoNo.Host
                     return menuItem.Text;
                 case TextCell cell:
                     return cell.Text;
+                case Image image when image.Source is FileImageSource file:
+                    // A picture from the app's files shows as its name, so a tap can name it.
+                    return $"({file.File})";
                 default:
                     return null;
             }
