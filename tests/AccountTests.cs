@@ -3,7 +3,6 @@ using System.Linq;
 using NorvoNo.Helpers;
 using NorvoNo.Host;
 using NorvoNo.Services.Navigation;
-using NorvoNo.Services.SignUp;
 using NorvoNo.Validations;
 using NorvoNo.ViewModels;
 using NorvoNo.ViewModels.Base;
@@ -152,9 +151,8 @@ namespace NorvoNo.Tests
         [Fact]
         public void ForgotPasswordSetsANewPasswordThroughAPin()
         {
-            string name = NewName(), email = name + "@example.com";
             Phone.Home();
-            Assert.NotNull(Phone.Run(ViewModelLocator.Resolve<ISignUpService>().SignUpRequest(name, email, "old-pass", "", "", "", "")).Token);
+            string name = Phone.NewUser(), email = name + "@example.com";
             OpenSignIn();
             Phone.Tap("Forgot password?");
             var forgot = Phone.Show<ForgotPasswordView, ForgotPasswordViewModel>();
@@ -185,7 +183,7 @@ namespace NorvoNo.Tests
             Phone.Tap("Save");
             Phone.Show<SignInView>();
             PhoneHost.ClearAlerts();
-            SignInAs(name, "old-pass");
+            SignInAs(name, name);
             Assert.Equal("User name or password is incorrect.", PhoneHost.Alerts.Single().Message);
             SignInAs(name, "new-pass");
             Phone.WaitForHome();

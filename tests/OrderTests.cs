@@ -4,7 +4,6 @@ using NorvoNo.Helpers;
 using NorvoNo.Host;
 using NorvoNo.Services.Navigation;
 using NorvoNo.Services.ProfileInfo;
-using NorvoNo.Services.SignUp;
 using NorvoNo.ViewModels;
 using NorvoNo.ViewModels.Base;
 using NorvoNo.Views;
@@ -17,19 +16,13 @@ namespace NorvoNo.Tests
         private static IProfileInfoService Profile => ViewModelLocator.Resolve<IProfileInfoService>();
 
         /// <summary>
-        /// From a fresh home page, signs up and signs in a new user of its own (so a test may change its
-        /// addresses and orders), and starts again on the home page as a signed-in user.
+        /// A signed-in home page of a new user of its own, so a test may change its addresses and orders.
         /// </summary>
         private static int NewUser()
         {
-            Phone.Home();
-            string name = "buyer" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            var response = Phone.Run(ViewModelLocator.Resolve<ISignUpService>().SignUpRequest(name, name + "@example.com", "secret1", "", "", "", ""));
-            Phone.Settings.AuthAccessToken = response.Token;
-            Phone.Settings.UserId = response.UserId;
-            Phone.Run(ViewModelLocator.Resolve<INavigationService>().InitializeAsync());
-            Phone.WaitForHome();
-            return Convert.ToInt32(response.UserId);
+            string name = Phone.NewUser();
+            Phone.HomeSignedIn(name, name);
+            return Convert.ToInt32(Phone.Settings.UserId);
         }
 
         private static int AddAddress(int userId, AddressType type, string fullname, bool isDefault = true)

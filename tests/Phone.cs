@@ -6,6 +6,7 @@ using NorvoNo.Host;
 using NorvoNo.Services.Navigation;
 using NorvoNo.Services.Settings;
 using NorvoNo.Services.SignIn;
+using NorvoNo.Services.SignUp;
 using NorvoNo.Stubs.Server;
 using NorvoNo.ViewModels.Base;
 using Xamarin.Forms;
@@ -70,6 +71,30 @@ namespace NorvoNo.Tests
             var response = Run(ViewModelLocator.Resolve<ISignInService>().SignInRequest(user, password));
             Settings.AuthAccessToken = response.Token;
             Settings.UserId = response.UserId;
+        }
+
+        /// <summary>
+        /// A user of its own, for a test that changes addresses or orders: signed up with a unique
+        /// name, which is also the password.
+        /// </summary>
+        public static string NewUser()
+        {
+            Start();
+            string name = "user" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var response = Run(ViewModelLocator.Resolve<ISignUpService>().SignUpRequest(name, name + "@example.com", name, "", "", "", ""));
+            Assert.False(string.IsNullOrEmpty(response?.Token));
+            return name;
+        }
+
+        /// <summary>
+        /// The home page of a signed-in user.
+        /// </summary>
+        public static void HomeSignedIn(string user = "reader", string password = "reader123")
+        {
+            Home();
+            SignIn(user, password);
+            Run(ViewModelLocator.Resolve<INavigationService>().InitializeAsync());
+            WaitForHome();
         }
 
         public static void WaitForHome()

@@ -4,7 +4,6 @@ using NorvoNo.Host;
 using NorvoNo.Services.Navigation;
 using NorvoNo.Services.Order;
 using NorvoNo.Services.ProfileInfo;
-using NorvoNo.Services.SignUp;
 using NorvoNo.ViewModels;
 using NorvoNo.ViewModels.Base;
 using NorvoNo.Views;
@@ -15,32 +14,10 @@ namespace NorvoNo.Tests
 {
     public class ProfileTests
     {
-        /// <summary>
-        /// The home page of a signed-in user (the footer reads the user when it is built).
-        /// </summary>
-        private static void HomeSignedIn(string user = "reader", string password = "reader123")
-        {
-            Phone.Home();
-            Phone.SignIn(user, password);
-            Phone.Run(ViewModelLocator.Resolve<INavigationService>().InitializeAsync());
-            Phone.WaitForHome();
-        }
-
-        /// <summary>
-        /// A new user, with no address and no order; gives the user name (also the password).
-        /// </summary>
-        private static string SignUpNewUser()
-        {
-            string name = "user" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            var response = Phone.Run(ViewModelLocator.Resolve<ISignUpService>().SignUpRequest(name, name + "@example.com", name, "", "", "", ""));
-            Assert.False(string.IsNullOrEmpty(response?.Token));
-            return name;
-        }
-
         [Fact]
         public void ProfileShowsTheUserAndDefaultAddressAndOpensTheAddressBook()
         {
-            HomeSignedIn();
+            Phone.HomeSignedIn();
             Phone.Tap("Profile");
             var profile = Phone.Show<MyProfileView, MyProfileViewModel>();
             Assert.Equal("reader", profile.UserInfoModel.UserName);
@@ -53,8 +30,8 @@ namespace NorvoNo.Tests
             var book = Phone.Show<ChangeDeliveryAddressView, ChangeDeliveryAddressViewModel>();
             Assert.Equal(new[] { 1 }, book.AllDeliveryAddresses.Select(a => a.AddressId));
 
-            string name = SignUpNewUser();
-            HomeSignedIn(name, name);
+            string name = Phone.NewUser();
+            Phone.HomeSignedIn(name, name);
             Phone.Tap("Profile");
             profile = Phone.Show<MyProfileView, MyProfileViewModel>();
             Assert.Equal(name, profile.UserInfoModel.UserName);
@@ -64,7 +41,7 @@ namespace NorvoNo.Tests
         [Fact]
         public void ContactUsSendsTheMessageToTheShop()
         {
-            HomeSignedIn();
+            Phone.HomeSignedIn();
             Phone.Tap("Profile");
             Phone.Show<MyProfileView>();
             Phone.Tap("Contact Us");
@@ -90,7 +67,7 @@ namespace NorvoNo.Tests
         [Fact]
         public void NotificationsListTheUsersNotifications()
         {
-            HomeSignedIn();
+            Phone.HomeSignedIn();
             Phone.Tap("Notifications");
             var notifications = Phone.Show<NotificationView, NotificationViewModel>();
             Assert.Equal(new[] { "Ten percent off history", "Order 1 delivered", "New from Amara Velde" },
@@ -103,8 +80,8 @@ namespace NorvoNo.Tests
         [Fact]
         public void BookshelfShowsPurchasedBooksInRowsOfThree()
         {
-            string name = SignUpNewUser();
-            HomeSignedIn(name, name);
+            string name = Phone.NewUser();
+            Phone.HomeSignedIn(name, name);
             Phone.Tap("Bookshelf");
             var shelf = Phone.Show<BookShelfView, BookShelfViewModel>();
             Assert.False(shelf.HavePurchasedBooks);
