@@ -33,8 +33,14 @@ namespace NorvoNo
             // InitializeComponent must run after Device.SetFlags, because the experimental
             // controls have to be enabled before any XAML that uses them loads.
             InitializeComponent();
-            // The page template with header and footer that BookDetailsView uses.
-            Resources.Add("PageTemplate", new ControlTemplate(CreatePageTemplateLayout));
+            // The page template with header and footer that BookDetailsView uses; they bind to the
+            // page's view model, as the content does.
+            Resources.Add("PageTemplate", new ControlTemplate(() =>
+            {
+                var layout = CreatePageTemplateLayout();
+                layout.SetBinding(BindingContextProperty, new Binding(nameof(BindingContext), source: RelativeBindingSource.TemplatedParent));
+                return layout;
+            }));
 
             InitApp();
         }
