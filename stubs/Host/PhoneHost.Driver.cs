@@ -129,15 +129,6 @@ namespace NorvoNo.Host
             }
         }
 
-        // The HTML a WebView last loaded, and a form post made in it as the user would.
-        public static string WebViewHtml(WebView webView) => WebViewLoader.GetHtml(webView);
-
-        public static void SubmitWebForm(WebView webView, string url, IDictionary<string, string> fields)
-        {
-            Init();
-            Loop.Post(_ => WebViewLoader.Load(webView, url, fields), null);
-        }
-
         // What the page shows, as text: one line per shown text, list items indented under their list.
         public static string Describe(Page page = null)
         {

@@ -9,21 +9,19 @@ using Xamarin.Forms.Internals;
 
 namespace NorvoNo.Host
 {
-    // An alert or action sheet the app showed, and the answer the "user" gave.
+    // An alert the app showed, and the answer the "user" gave.
     public sealed class HostAlert
     {
-        public string Kind { get; internal set; }
-
         public string Title { get; internal set; }
 
         public string Message { get; internal set; }
 
         public IReadOnlyList<string> Buttons { get; internal set; }
 
-        public object Answer { get; internal set; }
+        public bool Answer { get; internal set; }
 
         public override string ToString() =>
-            $"{Kind}: {Title} | {Message} [{string.Join(", ", Buttons.Where(b => b != null))}] -> {Answer}";
+            $"{Title} | {Message} [{string.Join(", ", Buttons)}] -> {Answer}";
     }
 
     public static partial class PhoneHost
@@ -44,9 +42,6 @@ namespace NorvoNo.Host
         // The user's answer to the next alerts: true = accept ("Yes", "OK"), false = cancel ("No").
         public static bool AlertAnswer { get; set; } = true;
 
-        // The button the user picks in the next action sheets; null = the cancel button.
-        public static string ActionSheetAnswer { get; set; }
-
         public static IReadOnlyList<HostAlert> Alerts
         {
             get
@@ -57,9 +52,6 @@ namespace NorvoNo.Host
                 }
             }
         }
-
-        // URIs the app asked the phone to open (Device.OpenUri / Launcher).
-        public static List<Uri> OpenedUris { get; } = new List<Uri>();
 
         // Where Application.Properties are kept: the user's local data folder, as a phone keeps an app's data.
         // A test may point it at a temp folder (before the App reads its properties).
@@ -95,7 +87,6 @@ namespace NorvoNo.Host
                 DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
                 DependencyService.Register<IDeserializer, PropertiesStore>();
                 MessagingCenter.Subscribe<Page, AlertArguments>(_subscriber, Page.AlertSignalName, OnAlert);
-                MessagingCenter.Subscribe<Page, ActionSheetArguments>(_subscriber, Page.ActionSheetSignalName, OnActionSheet);
             }
         }
 
@@ -169,40 +160,17 @@ namespace NorvoNo.Host
         {
             // A one-button alert only closes: DisplayAlert(title, message, cancel) gives false.
             var answer = args.Accept != null && AlertAnswer;
-            Record(new HostAlert
-            {
-                Kind = "Alert",
-                Title = args.Title,
-                Message = args.Message,
-                Buttons = new[] { args.Accept, args.Cancel }.Where(b => b != null).ToList(),
-                Answer = answer,
-            });
-            Loop.Post(_ => args.SetResult(answer), null);
-        }
-
-        private static void OnActionSheet(Page page, ActionSheetArguments args)
-        {
-            var answer = ActionSheetAnswer ?? args.Cancel;
-            var buttons = new List<string> { args.Destruction };
-            buttons.AddRange(args.Buttons ?? Enumerable.Empty<string>());
-            buttons.Add(args.Cancel);
-            Record(new HostAlert
-            {
-                Kind = "ActionSheet",
-                Title = args.Title,
-                Message = null,
-                Buttons = buttons.Where(b => b != null).ToList(),
-                Answer = answer,
-            });
-            Loop.Post(_ => args.SetResult(answer), null);
-        }
-
-        private static void Record(HostAlert alert)
-        {
             lock (_alerts)
             {
-                _alerts.Add(alert);
+                _alerts.Add(new HostAlert
+                {
+                    Title = args.Title,
+                    Message = args.Message,
+                    Buttons = new[] { args.Accept, args.Cancel }.Where(b => b != null).ToList(),
+                    Answer = answer,
+                });
             }
+            Loop.Post(_ => args.SetResult(answer), null);
         }
 
         private static void AdoptTree(Element root)

@@ -85,7 +85,6 @@ namespace NorvoNo.Host
 
         public void OpenUriAction(Uri uri)
         {
-            PhoneHost.OpenedUris.Add(uri);
         }
 
         // Like a platform timer: the callback runs on the main loop until it returns false.

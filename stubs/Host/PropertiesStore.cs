@@ -52,43 +52,24 @@ namespace NorvoNo.Host
             return Task.CompletedTask;
         }
 
+        // The app keeps text and times in its settings.
         private static Entry ToText(string key, object value)
         {
-            var c = CultureInfo.InvariantCulture;
             switch (value)
             {
-                case null: return new Entry { Type = "null" };
                 case string s: return new Entry { Type = "String", Value = s };
-                case bool b: return new Entry { Type = "Boolean", Value = b ? "true" : "false" };
-                case int i: return new Entry { Type = "Int32", Value = i.ToString(c) };
-                case long l: return new Entry { Type = "Int64", Value = l.ToString(c) };
-                case double d: return new Entry { Type = "Double", Value = d.ToString("R", c) };
-                case decimal m: return new Entry { Type = "Decimal", Value = m.ToString(c) };
-                case DateTime t: return new Entry { Type = "DateTime", Value = t.ToString("o", c) };
-                case DateTimeOffset o: return new Entry { Type = "DateTimeOffset", Value = o.ToString("o", c) };
-                case Guid g: return new Entry { Type = "Guid", Value = g.ToString() };
+                case DateTime t: return new Entry { Type = "DateTime", Value = t.ToString("o", CultureInfo.InvariantCulture) };
                 default:
                     throw new NotSupportedException(
-                        $"Application.Properties[\"{key}\"] holds a {value.GetType()}; the stand-in platform keeps only simple values.");
+                        $"Application.Properties[\"{key}\"] holds a {value?.GetType()}; the stand-in platform keeps only text and times.");
             }
         }
 
         private static object FromText(Entry entry)
         {
-            var c = CultureInfo.InvariantCulture;
-            switch (entry.Type)
-            {
-                case "String": return entry.Value;
-                case "Boolean": return entry.Value == "true";
-                case "Int32": return int.Parse(entry.Value, c);
-                case "Int64": return long.Parse(entry.Value, c);
-                case "Double": return double.Parse(entry.Value, c);
-                case "Decimal": return decimal.Parse(entry.Value, c);
-                case "DateTime": return DateTime.Parse(entry.Value, c, DateTimeStyles.RoundtripKind);
-                case "DateTimeOffset": return DateTimeOffset.Parse(entry.Value, c, DateTimeStyles.RoundtripKind);
-                case "Guid": return Guid.Parse(entry.Value);
-                default: return null;
-            }
+            return entry.Type == "DateTime"
+                ? DateTime.Parse(entry.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                : (object)entry.Value;
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stands in for the phone platform's web view: loads pages (loopback only) and raises Navigating/Navigated.
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
@@ -11,7 +10,6 @@ namespace NorvoNo.Host
     internal static class WebViewLoader
     {
         private static readonly ConditionalWeakTable<WebView, string> _watched = new ConditionalWeakTable<WebView, string>();
-        private static readonly ConditionalWeakTable<WebView, StrongBox<string>> _html = new ConditionalWeakTable<WebView, StrongBox<string>>();
         private static readonly HttpClient _client = new HttpClient(new HttpClientHandler
         {
             AllowAutoRedirect = false,
@@ -36,23 +34,19 @@ namespace NorvoNo.Host
             LoadSource(webView);
         }
 
-        public static string GetHtml(WebView webView) =>
-            _html.TryGetValue(webView, out var box) ? box.Value : null;
-
         private static void LoadSource(WebView webView)
         {
             if (webView.Source is UrlWebViewSource source && !string.IsNullOrEmpty(source.Url))
             {
-                PhoneHost.Loop.Post(_ => Load(webView, source.Url, null), null);
+                PhoneHost.Loop.Post(_ => Load(webView, source.Url), null);
             }
         }
 
         // Like a browser: Navigating for every URL (a redirect too), Navigated when a page has loaded.
         // An async void on the main loop, so PhoneHost.RunUntilIdle waits for it.
-        public static async void Load(WebView webView, string url, IDictionary<string, string> form)
+        public static async void Load(WebView webView, string url)
         {
             var controller = (IWebViewController)webView;
-            var method = form == null ? HttpMethod.Get : HttpMethod.Post;
             for (var hop = 0; hop < 20; hop++)
             {
                 if (!IsShown(webView))
@@ -73,43 +67,31 @@ namespace NorvoNo.Host
                     {
                         throw new HttpRequestException("The stand-in web view only reaches 127.0.0.1.");
                     }
-                    var request = new HttpRequestMessage(method, uri);
-                    if (method == HttpMethod.Post)
-                    {
-                        request.Content = new FormUrlEncodedContent(form);
-                    }
-                    response = await _client.SendAsync(request);
+                    response = await _client.GetAsync(uri);
                 }
                 catch (Exception)
                 {
-                    Finish(webView, url, null, WebNavigationResult.Failure);
+                    Finish(webView, url, WebNavigationResult.Failure);
                     return;
                 }
                 var code = (int)response.StatusCode;
                 if (code >= 300 && code < 400 && response.Headers.Location != null)
                 {
                     url = new Uri(new Uri(url), response.Headers.Location).ToString();
-                    if (code != 307 && code != 308)
-                    {
-                        method = HttpMethod.Get;
-                        form = null;
-                    }
                     continue;
                 }
-                var html = await response.Content.ReadAsStringAsync();
-                Finish(webView, url, html, response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure);
+                Finish(webView, url, response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure);
                 return;
             }
-            Finish(webView, url, null, WebNavigationResult.Failure);
+            Finish(webView, url, WebNavigationResult.Failure);
         }
 
-        private static void Finish(WebView webView, string url, string html, WebNavigationResult result)
+        private static void Finish(WebView webView, string url, WebNavigationResult result)
         {
             if (!IsShown(webView))
             {
                 return;
             }
-            _html.AddOrUpdate(webView, new StrongBox<string>(html));
             var source = new UrlWebViewSource { Url = url };
             ((IWebViewController)webView).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, result));
         }
