@@ -81,6 +81,23 @@ namespace NorvoNo.Tests
 
             Phone.Tap("Home");
             Assert.Contains("2", Phone.Screen);
+
+            // Once the last book leaves the cart, a book of any seller goes in, and fixes the seller again.
+            Phone.Tap("(cart_top_full)");
+            Phone.Show<ShoppingCartView>();
+            Phone.Tap("Remove");
+            Phone.Tap("Remove");
+            Phone.Tap("Home");
+            details = OpenDetails("The Glass Arc");
+            PhoneHost.ClearAlerts();
+            Phone.Tap("Add to cart");
+            Assert.Equal("Item successfully added.", PhoneHost.Alerts.Single().Message);
+            Assert.Equal(1, details.CartItemCount);
+            Phone.Tap("Home");
+            OpenDetails("Salt and Ceda");
+            PhoneHost.ClearAlerts();
+            Phone.Tap("Add to cart");
+            Assert.Equal("Sorry,You cannot add this book", PhoneHost.Alerts.Single().Title);
         }
     }
 }

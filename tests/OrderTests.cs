@@ -295,6 +295,12 @@ namespace NorvoNo.Tests
             status.HomeCommand.Execute(null);
             PhoneHost.RunUntilIdle();
             Assert.Equal(0, Phone.Show<MainPageView, MainPageViewModel>().CartItemCount);
+
+            // The paid cart no longer holds the buyer to its seller.
+            Phone.Tap("The Glass Arc");
+            Phone.Show<BookDetailsView>();
+            Phone.Tap("Add to cart");
+            Assert.Equal(new[] { 8 }, App.CartItems.Select(i => i.BookId));
         }
     }
 }

@@ -209,6 +209,11 @@ namespace NorvoNo.ViewModels
                     // The same instance is removed from App.CartItems so the shared cart stays in
                     // step.
                     App.CartItems.Remove(removeBook);
+                    // An emptied cart takes books from any seller again.
+                    if (App.CartItems.Count == 0)
+                    {
+                        App.SelectedDeliveryAgent = string.Empty;
+                    }
                 }
             }
 

@@ -26,6 +26,7 @@ namespace NorvoNo.Views
             if (e.Url.Contains("elnera_app_sampath_complete"))
             {
                 App.CartItems.Clear();
+                App.SelectedDeliveryAgent = string.Empty;
                 _navigationService.NavigateToAsync<PaymentStatusViewModel>(true);
             }
 
