@@ -1,15 +1,20 @@
 // The start: does the phone platform's part on the stand-in host (stubs/Host), starts the app,
 // waits for the home page and prints the page as text. Lines typed on standard input then act as
-// the user: "tap TEXT" (a picture by its name: "tap (name)"), "type PLACEHOLDER = TEXT",
-// "answer yes|no", "back"; an empty line or the end of input quits.
+// the user: "tap TEXT" (spaces at its ends ignored; a picture by its name or address: "tap (name)"),
+// "type PLACEHOLDER = TEXT", "answer yes|no", "back"; an empty line or the end of input quits.
+// After each line the page is printed once the work that line started has ended: no request to
+// the shop in flight and the main loop idle.
 using System;
+using System.Diagnostics.Tracing;
 using System.Linq;
+using System.Threading;
 using NorvoNo;
 using NorvoNo.Host;
 using NorvoNo.ViewModels;
 using NorvoNo.Views;
 using Xamarin.Forms;
 
+using var requests = new RequestsInFlight();
 PhoneHost.Init();
 var app = new App();
 PhoneHost.Start(app);
@@ -44,7 +49,7 @@ while (!string.IsNullOrWhiteSpace(line = Console.ReadLine()))
                 Console.WriteLine("Commands: tap TEXT, type PLACEHOLDER = TEXT, answer yes|no, back");
                 continue;
         }
-        PhoneHost.RunUntilIdle();
+        PhoneHost.Pump(() => requests.Count == 0 && PhoneHost.Loop.PendingOperations == 0 && PhoneHost.Loop.QueuedWork == 0);
     }
     catch (Exception exception)
     {
@@ -62,4 +67,34 @@ static void Show()
     PhoneHost.ClearAlerts();
     Console.WriteLine($"== {PhoneHost.CurrentPage.GetType().Name}");
     Console.WriteLine(PhoneHost.Describe());
+}
+
+// Counts the HTTP requests of this process that have started and not yet ended (the response read
+// to its end, or failed), from the runtime's own HTTP events.
+sealed class RequestsInFlight : EventListener
+{
+    private int _count;
+
+    public int Count => Volatile.Read(ref _count);
+
+    protected override void OnEventSourceCreated(EventSource eventSource)
+    {
+        if (eventSource.Name == "System.Net.Http")
+        {
+            EnableEvents(eventSource, EventLevel.Informational);
+        }
+    }
+
+    protected override void OnEventWritten(EventWrittenEventArgs eventData)
+    {
+        switch (eventData.EventName)
+        {
+            case "RequestStart":
+                Interlocked.Increment(ref _count);
+                break;
+            case "RequestStop":
+                Interlocked.Decrement(ref _count);
+                break;
+        }
+    }
 }

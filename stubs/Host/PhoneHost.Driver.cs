@@ -102,9 +102,11 @@ namespace NorvoNo.Host
             throw new InvalidOperationException($"Nothing handles a tap on {Name(element)}.");
         }
 
+        // Taps the first shown element whose text, with the spaces at its ends ignored, is `text`.
         public static void TapText(string text, Element root = null)
         {
-            Tap(FindText(text, root) ?? throw new InvalidOperationException($"No shown element reads \"{text}\"."));
+            var element = Descendants(root).FirstOrDefault(e => IsVisible(e) && TextOf(e)?.Trim() == text.Trim());
+            Tap(element ?? throw new InvalidOperationException($"No shown element reads \"{text}\"."));
         }
 
         // Types into an Entry/Editor/SearchBar; complete = the keyboard's enter key (Completed).
@@ -210,6 +212,9 @@ namespace NorvoNo.Host
                 case Image image when image.Source is FileImageSource file:
                     // A picture from the app's files shows as its name, so a tap can name it.
                     return $"({file.File})";
+                case Image image when image.Source is UriImageSource address:
+                    // A picture from an address shows as that address.
+                    return $"({address.Uri})";
                 default:
                     return null;
             }
