@@ -49,7 +49,7 @@ while (!string.IsNullOrWhiteSpace(line = Console.ReadLine()))
                 Console.WriteLine("Commands: tap TEXT, type PLACEHOLDER = TEXT, answer yes|no, back");
                 continue;
         }
-        PhoneHost.Pump(() => requests.Count == 0 && PhoneHost.Loop.PendingOperations == 0 && PhoneHost.Loop.QueuedWork == 0);
+        PhoneHost.Pump(() => requests.Count == 0 && PhoneHost.Loop.IsIdle);
     }
     catch (Exception exception)
     {

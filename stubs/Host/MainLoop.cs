@@ -14,9 +14,8 @@ namespace NorvoNo.Host
         private int _pendingOperations;
         private volatile int _mainThreadId = -1;
 
-        public int PendingOperations => Volatile.Read(ref _pendingOperations);
-
-        public int QueuedWork => _queue.Count;
+        // No async void operation is pending and no work is queued.
+        public bool IsIdle => Volatile.Read(ref _pendingOperations) == 0 && _queue.Count == 0;
 
         public bool IsMainThread => Environment.CurrentManagedThreadId == _mainThreadId;
 

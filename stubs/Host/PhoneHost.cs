@@ -145,7 +145,7 @@ namespace NorvoNo.Host
         // Runs the main loop until no async void operation is pending and no work is queued.
         public static void RunUntilIdle(TimeSpan? timeout = null)
         {
-            Pump(() => Loop.PendingOperations == 0 && Loop.QueuedWork == 0, timeout);
+            Pump(() => Loop.IsIdle, timeout);
         }
 
         public static void ClearAlerts()
