@@ -33,6 +33,8 @@ namespace NorvoNo.Tests
             Phone.Home();
             var home = Phone.Show<MainPageView, MainPageViewModel>();
             Assert.Equal(new[] { "Any", "Children", "Fiction", "History", "Science" }, home.SecondaryHeaderMenuItems.Select(s => s.MenuItemName));
+            // The end of a master data download loads the home page's data a second time.
+            Phone.Run(home.IntitiateData());
 
             Phone.Tap("History");
             Assert.Equal(new[] { "Maps of Forgo", "Rivers of the", "Stone, Bronze" }, home.ProductsList.Select(p => p.BookTitle));

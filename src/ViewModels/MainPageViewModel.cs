@@ -466,12 +466,13 @@ namespace NorvoNo.ViewModels
         }
 
         /// <summary>
-        /// Builds display models from stored books and appends them to both ProductsList and
-        /// AllBooksResponseList.
+        /// Builds display models from stored books and replaces the contents of both ProductsList
+        /// and AllBooksResponseList with them.
         /// </summary>
         private void FillItems(List<BookInfo> productsList)
         {
             ProductsList?.Clear();
+            AllBooksResponseList?.Clear();
             if (productsList != null)
             {
                 var cartItems = App.CartItems;
@@ -511,8 +512,6 @@ namespace NorvoNo.ViewModels
                     // Throws if a book has no authors; only the first author is kept.
                     product.AuthorIds.Add(f.AuthorsInfo[0].AuthorInfoServerId);
                     ProductsList.Add(product);
-                    // AllBooksResponseList is never cleared here, so running this more than once
-                    // adds duplicate books to the filter source.
                     AllBooksResponseList.Add(product);
                 });
             }
