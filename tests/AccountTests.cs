@@ -141,6 +141,11 @@ namespace NorvoNo.Tests
             string name = NewName();
             Phone.Type("Email", name + "@example.com");
             Phone.Type("Username", name);
+            Phone.Type("Confirm Password", "secret2");
+            Phone.Tap("Register");
+            Assert.Contains("The passwords do not match.", Phone.Screen);
+            Assert.DoesNotContain(Phone.Shop.Users, u => u.UserName == name);
+            Phone.Type("Confirm Password", "secret1");
             Phone.Tap("Register");
             Phone.WaitForHome();
             int userId = Phone.Shop.Users.Single(u => u.UserName == name).UserId;
@@ -167,6 +172,8 @@ namespace NorvoNo.Tests
             Assert.Equal(1, forgot.ActiveStep);
             string pin = Phone.Shop.Outbox.Last(m => m.To == email).Body.Split(' ')[3].TrimEnd('.');
 
+            Phone.Tap("Validate PIN Code");
+            Assert.Contains("A PIN code is required.", Phone.Screen);
             PhoneHost.ClearAlerts();
             Phone.Type("PIN Code", "wrong");
             Phone.Tap("Validate PIN Code");
@@ -179,6 +186,10 @@ namespace NorvoNo.Tests
             Phone.Tap("Save");
             Assert.Contains("A password is required.", Phone.Screen);
             Phone.Type("Password", "new-pass");
+            Phone.Type("Confirm Password", "new-pas");
+            Phone.Tap("Save");
+            Assert.Contains("The passwords do not match.", Phone.Screen);
+            Assert.Equal(2, forgot.ActiveStep);
             Phone.Type("Confirm Password", "new-pass");
             Phone.Tap("Save");
             Phone.Show<SignInView>();

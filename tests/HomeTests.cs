@@ -25,6 +25,12 @@ namespace NorvoNo.Tests
             Assert.Equal(12, home.ProductsList.Count);
             Assert.Contains("Bedtime Tides", Phone.Screen);
             Assert.Equal(downloadedAt, Phone.Settings.MasterDataDbUpdateAt);
+
+            // A start that downloads the master data, as the first one does, ends with pull to refresh enabled.
+            Phone.Settings.MasterDataDbUpdateAt = System.DateTime.MinValue;
+            Phone.Home();
+            Assert.NotEqual(System.DateTime.MinValue, Phone.Settings.MasterDataDbUpdateAt);
+            Assert.True(NorvoNo.Host.PhoneHost.FindAll<Xamarin.Forms.RefreshView>().Single().IsEnabled);
         }
 
         [Fact]

@@ -80,8 +80,12 @@ namespace NorvoNo.Tests
             Assert.Equal("Remove Items", PhoneHost.Alerts.Single().Title);
             Assert.Equal(2, cart.ShoppingCartItems.Count);
 
+            // Two quick taps ask twice; both answers yes remove the book once.
             PhoneHost.AlertAnswer = true;
-            Phone.Tap("Remove");
+            var remove = PhoneHost.FindText("Remove");
+            PhoneHost.Tap(remove);
+            PhoneHost.Tap(remove);
+            PhoneHost.RunUntilIdle();
             Assert.Equal(new[] { "Salt and Cedar" }, cart.ShoppingCartItems.Select(i => i.BookTitle));
             Assert.Equal(1, cart.CartItemCount);
             Phone.Tap("Remove");
@@ -154,6 +158,10 @@ namespace NorvoNo.Tests
             {
                 Assert.Contains(error, Phone.Screen);
             }
+            PhoneHost.ClearAlerts();
+            Phone.Tap("Save Address");
+            Assert.Empty(PhoneHost.Alerts);
+            Assert.Empty(Phone.Run(Profile.GetAllAddresses(userId)));
 
             Phone.Type("Contact Name", "Kim Lee");
             Phone.Type("Mobile No", "0770000000");
@@ -188,6 +196,8 @@ namespace NorvoNo.Tests
             Assert.Equal(new[] { "Kim Lee", "Sam Lee" }, book.AllDeliveryAddresses.Select(a => a.Fullname));
             book.ChangeDefaultAddress.Execute(otherBilling);
             PhoneHost.RunUntilIdle();
+            // The confirmation left behind takes the new billing address and keeps its delivery address.
+            Assert.Equal(("Sam Lee", AddressType.shipping), (confirmation.BillingAddress.Fullname, confirmation.DeliveryAddress.AddressType));
             confirmation = Phone.Show<OrderConfirmationView, OrderConfirmationViewModel>();
             Assert.Equal("Sam Lee", confirmation.BillingAddress.Fullname);
             Assert.Equal("Kim Lee", confirmation.DeliveryAddress.Fullname);
@@ -247,6 +257,10 @@ namespace NorvoNo.Tests
 
             Phone.Tap("Add New Address");
             Assert.Equal("Add New Billing Address", Phone.Show<AddNewAdressView, AddNewAdressViewModel>().PageTitle);
+            Phone.Tap("Save Address");
+            Assert.Contains("Contact name is required.", Phone.Screen);
+            Assert.Contains("City is required.", Phone.Screen);
+            Assert.Single(Phone.Run(Profile.GetAllAddresses(userId)), a => a.AddressType == AddressType.billing);
             Phone.Type("Contact Name", "Lee Moss");
             Phone.Type("Mobile No", "0770000001");
             Phone.Type("Streat adress, P.O. box, etc.", "8 Bay Road");
@@ -290,6 +304,8 @@ namespace NorvoNo.Tests
             }
             status = Phone.Show<PaymentStatusView, PaymentStatusViewModel>();
             Assert.True(status.PaymentSuccess);
+            var stack = navigation.Navigation.NavigationStack;
+            Assert.IsType<PaymentView>(stack[stack.Count - 2]);
             Assert.Empty(App.CartItems);
             Assert.Equal(new[] { 2 }, Phone.Run(Profile.GetPurchasedBooks(userId)).Select(b => b.BookId));
             status.HomeCommand.Execute(null);

@@ -146,6 +146,19 @@ namespace NorvoNo.Tests
             Assert.Equal("Success", PhoneHost.Alerts.Single().Title);
             Assert.Empty(review.ReviewSubject.Value);
 
+            // The emptied form is refused with its messages; a review the shop refuses is told of.
+            PhoneHost.ClearAlerts();
+            Phone.Tap("Submit");
+            Assert.Contains("A subject is required.", Phone.Screen);
+            Assert.Contains("A review content is required.", Phone.Screen);
+            Assert.Empty(PhoneHost.Alerts);
+            Phone.Type("Subject", "Again");
+            Phone.Type("Type your review here", "Once more.");
+            Phone.Settings.AuthAccessToken = "expired";
+            Phone.Tap("Submit");
+            Assert.Equal("The review could not be sent.", PhoneHost.Alerts.Single().Message);
+            Assert.Equal("Again", review.ReviewSubject.Value);
+
             Phone.Home();
             Phone.Tap("Small Machine");
             details = Phone.Show<BookDetailsView, BookDetailsViewModel>();

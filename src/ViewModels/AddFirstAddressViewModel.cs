@@ -146,13 +146,17 @@ namespace NorvoNo.ViewModels
         }
         private async Task ExecuteSaveNewAddres()
         {
-            // The connectivity check runs before any state changes, so an offline attempt leaves
-            // the flags, IsBusy and the form untouched.
+            // The connectivity check and the field checks run before any state changes, so an
+            // offline or incomplete attempt leaves the flags, IsBusy and the form untouched.
             if (IsNotConnected)
             {
                 await Application.Current.MainPage.DisplayAlert("You are offline !", "Please check your internet connection", "OK");
                 return;
             }
+            // & runs every check, so each required field shows its message; nothing is saved
+            // unless all pass.
+            if (!(ExecuteValidateFullNameCommand() & ExecuteValidateMobileNumberCommand() & ExecuteValidateAddressCommand() & ExecuteValidateCityCommand()))
+                return;
             IsBillingAddress = true;
             IsDeliveryAddress = true;
             if (!IsBillingAddress && !IsDeliveryAddress)

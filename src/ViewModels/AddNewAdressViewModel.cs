@@ -134,8 +134,8 @@ namespace NorvoNo.ViewModels
 
 
         /// <summary>
-        /// Order matters: connectivity is checked, then address type, and only then is IsBusy
-        /// raised, so the early returns leave IsBusy untouched.
+        /// Order matters: connectivity is checked, then the required fields, then address type, and
+        /// only then is IsBusy raised, so the early returns leave IsBusy untouched.
         /// </summary>
         private async Task ExecuteSaveNewAddres()
         {
@@ -144,6 +144,11 @@ namespace NorvoNo.ViewModels
                 await Application.Current.MainPage.DisplayAlert("You are offline !", "Please check your internet connection", "OK");
                 return;
             }
+
+            // & runs every check, so each required field shows its message; nothing is saved
+            // unless all pass.
+            if (!(ExecuteValidateFullNameCommand() & ExecuteValidateMobileNumberCommand() & ExecuteValidateAddressCommand() & ExecuteValidateCityCommand()))
+                return;
 
             // At least one type must be chosen, because each selected type posts its own
             // CreateNewAddress request.

@@ -27,9 +27,7 @@ namespace NorvoNo.ViewModels
             reviewContent = new ValidatableObject<string>();
             ValidateReviewSubjectCommand = new Command(() => ExecuteValidateReviewSubjectCommand(),()=> { return !IsBusy; });
             ValidateReviewContentCommand = new Command(() => ExecuteValidateReviewContentCommand(),()=> { return !IsBusy; });
-            // The command discards the Task from ExecuteSubmitCommand, so exceptions from it are
-            // not observed by the caller.
-            SubmitCommand = new Command(() => ExecuteSubmitCommand(),()=> { return !IsBusy; });
+            SubmitCommand = new Command(async () => await ExecuteSubmitCommand(),()=> { return !IsBusy; });
             AddValidations();
         }
 
@@ -69,11 +67,15 @@ namespace NorvoNo.ViewModels
         private bool ExecuteValidateReviewContentCommand() => reviewContent.Validate();
 
         /// <summary>
-        /// Fields are sent without calling Validate here, so empty values reach SendReview unless
-        /// the view validated them first.
+        /// Both fields are validated first, so each shows its message, and nothing is sent unless
+        /// both pass.
         /// </summary>
         private async Task ExecuteSubmitCommand()
         {
+            bool isValidSubject = ExecuteValidateReviewSubjectCommand();
+            bool isValidContent = ExecuteValidateReviewContentCommand();
+            if (!isValidSubject || !isValidContent)
+                return;
             // Convert.ToInt32 throws on a non-numeric UserId; a null string converts to 0.
             int userId = Convert.ToInt32(_settingService.UserId);
             // SelectedProduct must have been set by InitializeAsync, otherwise this line throws.
@@ -83,12 +85,16 @@ namespace NorvoNo.ViewModels
             
             var data = await _productService.SendReview(userId, nodeId, subject,review);
             // Only an exact "Success" status clears the form; any other status leaves the entered
-            // text in place with no message.
+            // text in place and shows the service's message.
             if (data.Status == "Success")
             {
                 await Application.Current.MainPage.DisplayAlert("Success", "Review successfully added.","Ok");
                 ReviewSubject.Value = string.Empty;
                 ReviewContent.Value = string.Empty;
+            }
+            else
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", data.Message, "Ok");
             }
         }
 

@@ -176,11 +176,15 @@ namespace NorvoNo.ViewModels
                         // Reassigning the same item at its index raises a Replace notification on
                         // the collection, so bound views redraw that row.
                         AllDeliveryAddresses[index] = selectedAddress;
-                        // Order confirmation is handed the chosen address through the shared view
-                        // model instance before navigating back to it.
+                        // Order confirmation is handed the chosen address, as its billing or its
+                        // delivery address, through the shared view model instance before
+                        // navigating back to it.
                         if (_orderConfirmationViewModel != null)
                         {
-                            _orderConfirmationViewModel.DeliveryAddress = selectedAddress;
+                            if (selectedAddress.AddressType == AddressType.billing)
+                                _orderConfirmationViewModel.BillingAddress = selectedAddress;
+                            else
+                                _orderConfirmationViewModel.DeliveryAddress = selectedAddress;
                             await _navigationService.NavigateToAsync<OrderConfirmationViewModel>();
                         }
                         else

@@ -290,8 +290,8 @@ namespace NorvoNo.ViewModels
         }
 
         /// <summary>
-        /// The PIN code and confirm password have no rules here, so their Validate calls pass on
-        /// any value.
+        /// The password must equal the confirm password: both fields validate the password, whose
+        /// errors the page shows.
         /// </summary>
         void AddValidations()
         {
@@ -299,7 +299,9 @@ namespace NorvoNo.ViewModels
             emailOrMobile.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "A email is required." });
             // Both rules run on the same field, so an empty value can fail both at once.
             emailOrMobile.Validations.Add(new IsValidEmailRule<string> { ValidationMessage = "A valid email is required." });
+            pinCode.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "A PIN code is required." });
             password.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "A password is required." });
+            password.Validations.Add(new IsMatchingRule<string> { ValueToMatch = () => confirmPassword.Value, ValidationMessage = "The passwords do not match." });
         }
     }
 }

@@ -204,8 +204,8 @@ namespace NorvoNo.ViewModels
             IsMainHeadingFilter = false;
             IsSubHeadingFilter = false;
             SubHeadingTitle = "Categories";
-            // Every command's can-execute reads IsBusy, but nothing here calls ChangeCanExecute,
-            // so buttons may not re-enable by themselves when IsBusy changes.
+            // Every command's can-execute reads IsBusy, so each change of IsBusy re-evaluates them
+            // (see below), and controls bound while busy enable again once it ends.
             SelectedHeadingCommand = new Command<int>(async (x) => await ExecuteSelectedHeadingCommand(x), (x) => !IsBusy);
             SelectedFilterHeadingCommand = new Command<int>(async (x) => await ExecuteSelectedFilterHeadingCommand(x), (x) => !IsBusy);
             SelectedSecondaryMenuItemCommand = new Command<int>(async (x) => await ExecuteSelectedSecondaryMenuItemCommand(x), (x) => !IsBusy);
@@ -216,6 +216,12 @@ namespace NorvoNo.ViewModels
             LetterSelected = new Command<string>(async (x) => await ExecuteLetterSelected(x), (x) => !IsBusy);
             RefreshCommand = new Command(async () => await ExecuteRefreshCommand(), () => !IsBusy);
             ViewShoppingCartCommand = new Command(async () => await ExecuteViewCartCommand(), () => !IsBusy);
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(IsBusy))
+                    new[] { SelectedHeadingCommand, SelectedFilterHeadingCommand, SelectedSecondaryMenuItemCommand, MainFilterCommand, SubFilterCommand,
+                        CloseMainHeadingFilter, CloseSubHeadingFilter, LetterSelected, RefreshCommand, ViewShoppingCartCommand }.ForEach(command => command.ChangeCanExecute());
+            };
 
             // Runs synchronously in the constructor and can block on the author store before the
             // view model is returned.

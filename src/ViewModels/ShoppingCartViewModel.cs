@@ -198,9 +198,13 @@ namespace NorvoNo.ViewModels
                 var answer = await Application.Current.MainPage.DisplayAlert("Remove Items", "Do you wan't to remove this product?", "Yes", "No");
                 if (answer)
                 {
-                    // FirstOrDefault returns null when no item has this BookId. The next line then
-                    // dereferences that null.
+                    // FirstOrDefault returns null when no item has this BookId, as when a second
+                    // confirmation for the same item is answered after the first removed it.
                     ShoppingCartItemModel removeBook = ShoppingCartItems.FirstOrDefault(w => w.BookId == productId);
+                    if (removeBook == null)
+                    {
+                        return;
+                    }
 
                     TotalValueBeforeDiscount -= (removeBook.BookSellPrice * Convert.ToDecimal(removeBook.AddedQuantity));
 

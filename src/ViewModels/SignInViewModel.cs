@@ -169,8 +169,8 @@ namespace NorvoNo.ViewModels
             }
             catch (Exception)
             {
-                // Exceptions are swallowed without an alert, and finally still clears IsBusy.
-                return;
+                // The user is told of the failure, and finally still clears IsBusy.
+                await Application.Current.MainPage.DisplayAlert("Error", "Please contact administrator", "OK");
             }
             finally
             {

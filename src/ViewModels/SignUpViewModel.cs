@@ -232,7 +232,7 @@ namespace NorvoNo.ViewModels
 
         /// <summary>
         /// Email needs to be non-empty and to pass IsValidEmailRule. The remaining fields only need
-        /// to be non-empty. Confirm password is not compared with password here.
+        /// to be non-empty, and confirm password must also equal the password.
         /// </summary>
         private void AddValidations()
         {
@@ -242,6 +242,7 @@ namespace NorvoNo.ViewModels
             password.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "A password is required." });
 
             confirmPassword.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "A confirm password is required." });
+            confirmPassword.Validations.Add(new IsMatchingRule<string> { ValueToMatch = () => password.Value, ValidationMessage = "The passwords do not match." });
 
             firstName.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "A first name is required." });
 
