@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace NorvoNo.Views
-{
-    public partial class OrderConfirmationView : ContentPage
-    {
-    }
-}
