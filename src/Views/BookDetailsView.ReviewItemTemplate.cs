@@ -16,74 +16,74 @@ namespace NorvoNo.Views
 			{
 				// Two rows: content in the star row, plus a fixed 5-unit row left empty as spacing
 				// below each entry. Columns: 50 units for the icon, the rest for text.
-				var z = new Grid () {
+				var reviewGrid = new Grid () {
 					HorizontalOptions = LayoutOptions.FillAndExpand,
 					VerticalOptions = LayoutOptions.FillAndExpand,
 					Margin = new Thickness (0, 0, 20, 0),
 					RowDefinitions = {
-						new RowDefinition () { Height = (GridLength)new GridLengthTypeConverter ().ConvertFromInvariantString ("*"), },
-						new RowDefinition () { Height = (GridLength)new GridLengthTypeConverter ().ConvertFromInvariantString ("5"), },
+						new RowDefinition () { Height = GridLength.Star, },
+						new RowDefinition () { Height = new GridLength (5), },
 					},
 					ColumnDefinitions = {
-						new ColumnDefinition () { Width = (GridLength)new GridLengthTypeConverter ().ConvertFromInvariantString ("50"), },
-						new ColumnDefinition () { Width = (GridLength)new GridLengthTypeConverter ().ConvertFromInvariantString ("*"), },
+						new ColumnDefinition () { Width = new GridLength (50), },
+						new ColumnDefinition () { Width = GridLength.Star, },
 					}
 				};
-				var z0 = new StackLayout (); {
-					z.Children.Add (z0);
-					var z1 = new Image (); {
-						z0.Children.Add (z1);
+				var iconStack = new StackLayout (); {
+					reviewGrid.Children.Add (iconStack);
+					var userIcon = new Image (); {
+						iconStack.Children.Add (userIcon);
 					};
-					z0.SetValue (Grid.RowProperty, 0);
-					z0.SetValue (Grid.ColumnProperty, 0);
-					z0.SetValue (StackLayout.PaddingProperty, new Thickness (0, 10, 0, 0));
-					z0.SetValue (StackLayout.VerticalOptionsProperty, LayoutOptions.StartAndExpand);
-					z0.SetValue (StackLayout.HorizontalOptionsProperty, LayoutOptions.EndAndExpand);
+					iconStack.SetValue (Grid.RowProperty, 0);
+					iconStack.SetValue (Grid.ColumnProperty, 0);
+					iconStack.SetValue (StackLayout.PaddingProperty, new Thickness (0, 10, 0, 0));
+					iconStack.SetValue (StackLayout.VerticalOptionsProperty, LayoutOptions.StartAndExpand);
+					iconStack.SetValue (StackLayout.HorizontalOptionsProperty, LayoutOptions.EndAndExpand);
 					// "user" is resolved as an image source name, so a matching image must be
 					// available to the app.
-					z1.SetValue (Image.SourceProperty, new ImageSourceConverter ().ConvertFromInvariantString ("user"));
-					z1.SetValue (StackLayout.HorizontalOptionsProperty, LayoutOptions.End);
+					userIcon.SetValue (Image.SourceProperty, ImageSource.FromFile ("user"));
+					userIcon.SetValue (StackLayout.HorizontalOptionsProperty, LayoutOptions.End);
 				};
-				var z2 = new StackLayout (); {
-					z.Children.Add (z2);
-					var z3 = new Label (); {
-						z2.Children.Add (z3);
-						z3.SetBinding (Label.TextProperty, new Binding ("Name", BindingMode.Default, null, null));
+				var textStack = new StackLayout (); {
+					reviewGrid.Children.Add (textStack);
+					var nameLabel = new Label (); {
+						textStack.Children.Add (nameLabel);
+						nameLabel.SetBinding (Label.TextProperty, new Binding ("Name"));
 						// Dynamic resource, so the style is looked up by key at runtime and
 						// follows changes to the resource; a missing key leaves the label unstyled
 						// rather than failing.
-						z3.SetDynamicResource (VisualElement.StyleProperty, "DetailLabelStyle");
-						z3.SetValue (Label.MarginProperty, new Thickness (0d));
+						nameLabel.SetDynamicResource (VisualElement.StyleProperty, "DetailLabelStyle");
+						nameLabel.SetValue (Label.MarginProperty, new Thickness (0d));
 					};
-					var z4 = new Label (); {
-						z2.Children.Add (z4);
-						z4.SetBinding (Label.TextProperty, new Binding ("CreatedAt", BindingMode.Default, null, null));
-						z4.SetValue (Label.FontSizeProperty, new FontSizeConverter ().ConvertFromInvariantString ("11"));
-						z4.SetDynamicResource (VisualElement.StyleProperty, "DetailRegularLabelStyle");
+					var dateLabel = new Label (); {
+						textStack.Children.Add (dateLabel);
+						dateLabel.SetBinding (Label.TextProperty, new Binding ("CreatedAt"));
+						dateLabel.SetValue (Label.FontSizeProperty, 11d);
+						dateLabel.SetDynamicResource (VisualElement.StyleProperty, "DetailRegularLabelStyle");
 						// Negative top margin pulls the date up against the name above it; the
 						// review text does the same under the subject.
-						z4.SetValue (Label.MarginProperty, new Thickness (0, -10, 0, 0));
+						dateLabel.SetValue (Label.MarginProperty, new Thickness (0, -10, 0, 0));
 					};
-					var z5 = new Label (); {
-						z2.Children.Add (z5);
-						z5.SetBinding (Label.TextProperty, new Binding ("Subject", BindingMode.Default, null, null));
-						z5.SetDynamicResource (VisualElement.StyleProperty, "DetailLabelStyle");
-						z5.SetValue (Label.MarginProperty, new Thickness (0, 0, 0, 0));
+					var subjectLabel = new Label (); {
+						textStack.Children.Add (subjectLabel);
+						subjectLabel.SetBinding (Label.TextProperty, new Binding ("Subject"));
+						subjectLabel.SetDynamicResource (VisualElement.StyleProperty, "DetailLabelStyle");
+						subjectLabel.SetValue (Label.MarginProperty, new Thickness (0, 0, 0, 0));
 					};
-					var z6 = new Label (); {
-						z2.Children.Add (z6);
-						z6.SetBinding (Label.TextProperty, new Binding ("Review", BindingMode.Default, null, null));
-						z6.SetDynamicResource (VisualElement.StyleProperty, "DetailRegularLabelStyle");
-						z6.SetValue (Label.MarginProperty, new Thickness (0, -10, 0, 0));
+					var reviewLabel = new Label (); {
+						textStack.Children.Add (reviewLabel);
+						reviewLabel.SetBinding (Label.TextProperty, new Binding ("Review"));
+						reviewLabel.SetDynamicResource (VisualElement.StyleProperty, "DetailRegularLabelStyle");
+						reviewLabel.SetValue (Label.MarginProperty, new Thickness (0, -10, 0, 0));
 					};
 					// Row 0, column 1 places the text stack beside the icon.
-					z2.SetValue (Grid.RowProperty, 0);
-					z2.SetValue (Grid.ColumnProperty, 1);
-					z2.SetValue (StackLayout.OrientationProperty, StackOrientation.Vertical);
-					z2.SetValue (StackLayout.HorizontalOptionsProperty, LayoutOptions.CenterAndExpand);
-					z2.SetValue (StackLayout.VerticalOptionsProperty, LayoutOptions.CenterAndExpand);
+					textStack.SetValue (Grid.RowProperty, 0);
+					textStack.SetValue (Grid.ColumnProperty, 1);
+					textStack.SetValue (StackLayout.OrientationProperty, StackOrientation.Vertical);
+					textStack.SetValue (StackLayout.HorizontalOptionsProperty, LayoutOptions.CenterAndExpand);
+					textStack.SetValue (StackLayout.VerticalOptionsProperty, LayoutOptions.CenterAndExpand);
 				};
-				return z;
+				return reviewGrid;
 			}
 		}
 	}
