@@ -3,23 +3,23 @@ namespace NorvoNo {
 	using Xamarin.Forms;
 	
 	
-    public partial class App : global::Xamarin.Forms.Application {
+    public partial class App : Application {
         
         /// <summary>
         /// Each call builds its own header and footer views.
         /// </summary>
-        private static global::Xamarin.Forms.View CreatePageTemplateLayout() {
-            global::Xamarin.Forms.StackLayout headerContainer = new global::Xamarin.Forms.StackLayout();
+        private static View CreatePageTemplateLayout() {
+            var headerContainer = new StackLayout();
             headerContainer.Children.Add(new HeaderView());
-            global::Xamarin.Forms.ContentPresenter content = new global::Xamarin.Forms.ContentPresenter();
+            var content = new ContentPresenter();
             // Only the presenter expands, so it takes the spare height and keeps the footer at the
             // bottom.
-            content.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
-            global::Xamarin.Forms.StackLayout footerContainer = new global::Xamarin.Forms.StackLayout();
+            content.VerticalOptions = LayoutOptions.FillAndExpand;
+            var footerContainer = new StackLayout();
             footerContainer.Children.Add(new FooterView());
-            global::Xamarin.Forms.StackLayout stack = new global::Xamarin.Forms.StackLayout();
-            stack.Orientation = Xamarin.Forms.StackOrientation.Vertical;
-            stack.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+            var stack = new StackLayout();
+            stack.Orientation = StackOrientation.Vertical;
+            stack.VerticalOptions = LayoutOptions.FillAndExpand;
             // Add order is display order: header, content, footer.
             stack.Children.Add(headerContainer);
             stack.Children.Add(content);

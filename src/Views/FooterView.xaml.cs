@@ -1,15 +1,23 @@
+using System;
+using NorvoNo.Helpers;
+using NorvoNo.Services.Navigation;
+using NorvoNo.Services.Settings;
+using NorvoNo.ViewModels;
+using NorvoNo.ViewModels.Base;
+using Xamarin.Forms;
+
 namespace NorvoNo.Views {
     
     
-    public partial class FooterView : global::Xamarin.Forms.ContentView {
+    public partial class FooterView : ContentView {
         
-        private readonly global::NorvoNo.Services.Navigation.INavigationService _navigationService;
+        private readonly INavigationService _navigationService;
         
-        private readonly global::NorvoNo.Services.Settings.ISettingsService _settingsService;
+        private readonly ISettingsService _settingsService;
         
         // Read at each tap, so a sign-in or log out after this view was built counts. Zero is
         // treated as signed out.
-        private int userId => System.Convert.ToInt32(this._settingsService.UserId);
+        private int userId => Convert.ToInt32(this._settingsService.UserId);
         
         /// <summary>
         /// Highlights whichever tab App.ActiveFooterTab names, so each page that hosts a new footer
@@ -17,29 +25,29 @@ namespace NorvoNo.Views {
         /// </summary>
         public FooterView() {
             this.InitializeComponent();
-            this._navigationService = ViewModels.Base.ViewModelLocator.Resolve<Services.Navigation.INavigationService>();
-            this._settingsService = ViewModels.Base.ViewModelLocator.Resolve<Services.Settings.ISettingsService>();
+            this._navigationService = ViewModelLocator.Resolve<INavigationService>();
+            this._settingsService = ViewModelLocator.Resolve<ISettingsService>();
             // Each case returns early, so Reset runs only when the active tab matches none of the
             // four, leaving every tab in its unselected look.
             switch (App.ActiveFooterTab) {
-                case Helpers.ActiveTab.Home:
+                case ActiveTab.Home:
                     this.home.Source = "home_selected";
-                    this.homeLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.homeLabel.TextColor = Color.FromHex("27B505");
                     this.homeBar.IsVisible = true;
                     return;
-                case Helpers.ActiveTab.Notification:
+                case ActiveTab.Notification:
                     this.notification.Source = "notification_selected";
-                    this.notificationLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.notificationLabel.TextColor = Color.FromHex("27B505");
                     this.notificationBar.IsVisible = true;
                     return;
-                case Helpers.ActiveTab.BookShelf:
+                case ActiveTab.BookShelf:
                     this.bookshelf.Source = "bookshelf_selected";
-                    this.bookshelfLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.bookshelfLabel.TextColor = Color.FromHex("27B505");
                     this.bookshelfBar.IsVisible = true;
                     return;
-                case Helpers.ActiveTab.Profile:
+                case ActiveTab.Profile:
                     this.profile.Source = "profile_selected";
-                    this.profileLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+                    this.profileLabel.TextColor = Color.FromHex("27B505");
                     this.profileBar.IsVisible = true;
                     return;
             }
@@ -50,82 +58,82 @@ namespace NorvoNo.Views {
         /// Every tap handler first clears all four tabs, then marks its own, so at most one tab is
         /// highlighted at a time.
         /// </summary>
-        private async void Home_Tapped(object sender, global::System.EventArgs e) {
+        private async void Home_Tapped(object sender, EventArgs e) {
             var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.home.Source = "home_selected";
-            this.homeLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.homeLabel.TextColor = Color.FromHex("27B505");
             this.homeBar.IsVisible = true;
             // The shared active tab is set before navigating so the footer on the next page comes
             // up with this tab selected.
-            App.ActiveFooterTab = Helpers.ActiveTab.Home;
+            App.ActiveFooterTab = ActiveTab.Home;
             // IsBusy is set on the page being left, before the await, so it shows busy while the
             // next page loads, and is cleared once it has loaded, for when the user comes back.
             this._navigationService.CurrentPageViewModel.IsBusy = true;
-            await _navigationService.NavigateToAsync<ViewModels.MainPageViewModel>();
+            await _navigationService.NavigateToAsync<MainPageViewModel>();
             leaving.IsBusy = false;
         }
         
-        private async void Notifications_Tapped(object sender, global::System.EventArgs e) {
+        private async void Notifications_Tapped(object sender, EventArgs e) {
             var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.notification.Source = "notification_selected";
-            this.notificationLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.notificationLabel.TextColor = Color.FromHex("27B505");
             this.notificationBar.IsVisible = true;
-            App.ActiveFooterTab = Helpers.ActiveTab.Notification;
+            App.ActiveFooterTab = ActiveTab.Notification;
             // A signed-out user is sent to sign-in instead, and the tab still shows as active
             // meanwhile.
-            if ((this.userId != 0)) {
+            if (this.userId != 0) {
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
-                await this._navigationService.NavigateToAsync<ViewModels.NotificationViewModel>();
+                await this._navigationService.NavigateToAsync<NotificationViewModel>();
             }
             else {
-                Helpers.BookViewNavigationParam param = new Helpers.BookViewNavigationParam();
+                BookViewNavigationParam param = new BookViewNavigationParam();
                 // The navigation type tells sign-in which page to open once the user has signed
                 // in.
-                param.NavigationType = Helpers.NavigationTypes.FromFooterNotification;
+                param.NavigationType = NavigationTypes.FromFooterNotification;
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
-                await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
+                await this._navigationService.NavigateToAsync<SignInViewModel>(param);
             }
             leaving.IsBusy = false;
         }
         
-        private async void Bookshelf_Tapped(object sender, global::System.EventArgs e) {
+        private async void Bookshelf_Tapped(object sender, EventArgs e) {
             var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.bookshelf.Source = "bookshelf_selected";
-            this.bookshelfLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.bookshelfLabel.TextColor = Color.FromHex("27B505");
             this.bookshelfBar.IsVisible = true;
-            App.ActiveFooterTab = Helpers.ActiveTab.BookShelf;
-            if ((this.userId != 0)) {
+            App.ActiveFooterTab = ActiveTab.BookShelf;
+            if (this.userId != 0) {
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
-                await this._navigationService.NavigateToAsync<ViewModels.BookShelfViewModel>();
+                await this._navigationService.NavigateToAsync<BookShelfViewModel>();
             }
             else {
-                Helpers.BookViewNavigationParam param = new Helpers.BookViewNavigationParam();
-                param.NavigationType = Helpers.NavigationTypes.FromFooterBookShelf;
+                BookViewNavigationParam param = new BookViewNavigationParam();
+                param.NavigationType = NavigationTypes.FromFooterBookShelf;
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
-                await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
+                await this._navigationService.NavigateToAsync<SignInViewModel>(param);
             }
             leaving.IsBusy = false;
         }
         
-        private async void Profile_Tapped(object sender, global::System.EventArgs e) {
+        private async void Profile_Tapped(object sender, EventArgs e) {
             var leaving = this._navigationService.CurrentPageViewModel;
             this.Reset();
             this.profile.Source = "profile_selected";
-            this.profileLabel.TextColor = global::Xamarin.Forms.Color.FromHex("27B505");
+            this.profileLabel.TextColor = Color.FromHex("27B505");
             this.profileBar.IsVisible = true;
-            App.ActiveFooterTab = Helpers.ActiveTab.Profile;
-            if ((this.userId != 0)) {
+            App.ActiveFooterTab = ActiveTab.Profile;
+            if (this.userId != 0) {
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
-                await this._navigationService.NavigateToAsync<ViewModels.MyProfileViewModel>();
+                await this._navigationService.NavigateToAsync<MyProfileViewModel>();
             }
             else {
-                Helpers.BookViewNavigationParam param = new Helpers.BookViewNavigationParam();
-                param.NavigationType = Helpers.NavigationTypes.FromFooterProfile;
+                BookViewNavigationParam param = new BookViewNavigationParam();
+                param.NavigationType = NavigationTypes.FromFooterProfile;
                 this._navigationService.CurrentPageViewModel.IsBusy = true;
-                await this._navigationService.NavigateToAsync<ViewModels.SignInViewModel>(param);
+                await this._navigationService.NavigateToAsync<SignInViewModel>(param);
             }
             leaving.IsBusy = false;
         }
@@ -136,16 +144,16 @@ namespace NorvoNo.Views {
         /// </summary>
         public void Reset() {
             this.home.Source = "home";
-            this.homeLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.homeLabel.TextColor = Color.Black;
             this.homeBar.IsVisible = false;
             this.notification.Source = "notification";
-            this.notificationLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.notificationLabel.TextColor = Color.Black;
             this.notificationBar.IsVisible = false;
             this.bookshelf.Source = "bookshelf";
-            this.bookshelfLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.bookshelfLabel.TextColor = Color.Black;
             this.bookshelfBar.IsVisible = false;
             this.profile.Source = "profile";
-            this.profileLabel.TextColor = global::Xamarin.Forms.Color.Black;
+            this.profileLabel.TextColor = Color.Black;
             this.profileBar.IsVisible = false;
         }
     }
