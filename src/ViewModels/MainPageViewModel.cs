@@ -590,7 +590,7 @@ namespace NorvoNo.ViewModels
             if (SettingsService.MasterDataDbUpdateAt != DateTime.MinValue && Task.Run(() => _authorStore.GetAuthors()).Result.Count > 0)
                 return;
             IsBusy = true;
-            MessagingCenter.Send<DownloadAuthors>(new DownloadAuthors(), "DownloadAuthors");
+            MessagingCenter.Send<DownloadAuthors>(new DownloadAuthors(), MessageKeys.DownloadAuthors);
         }
 
         async Task ExecuteRefreshCommand()

@@ -2,6 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using NorvoNo.Messages;
+using NorvoNo.ViewModels.Base;
 
 namespace NorvoNo.Views
 {
@@ -15,9 +16,9 @@ namespace NorvoNo.Views
 
         private void searchBox_Completed(object sender, EventArgs e)
         {
-            // Subscribers must use SearchBooks as the sender type with "NavigateToSearch"; empty
-            // text is still sent.
-            MessagingCenter.Send(new SearchBooks { SearchKey = searchBox.Text }, "NavigateToSearch");
+            // Subscribers must use SearchBooks as the sender type with MessageKeys.NavigateToSearch;
+            // empty text is still sent.
+            MessagingCenter.Send(new SearchBooks { SearchKey = searchBox.Text }, MessageKeys.NavigateToSearch);
         }
 
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)

@@ -26,7 +26,7 @@ namespace NorvoNo.Views
         {
             base.OnAppearing();
 
-            MessagingCenter.Subscribe<SearchBooks>(this, "NavigateToSearch", async message =>
+            MessagingCenter.Subscribe<SearchBooks>(this, MessageKeys.NavigateToSearch, async message =>
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -34,7 +34,7 @@ namespace NorvoNo.Views
                 });
             });
 
-            MessagingCenter.Subscribe<DownloadComplete>(this, "DownloadComplete", async message =>
+            MessagingCenter.Subscribe<DownloadComplete>(this, MessageKeys.DownloadComplete, async message =>
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -56,8 +56,8 @@ namespace NorvoNo.Views
 
             // Pairs with the OnAppearing subscriptions, so each reappearance adds no duplicate
             // handler.
-            MessagingCenter.Unsubscribe<SearchBooks>(this, "NavigateToSearch");
-            MessagingCenter.Unsubscribe<DownloadComplete>(this, "DownloadComplete");
+            MessagingCenter.Unsubscribe<SearchBooks>(this, MessageKeys.NavigateToSearch);
+            MessagingCenter.Unsubscribe<DownloadComplete>(this, MessageKeys.DownloadComplete);
         }
 
         protected override bool OnBackButtonPressed()

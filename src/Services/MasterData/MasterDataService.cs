@@ -4,6 +4,7 @@ using NorvoNo.Database;
 using NorvoNo.Messages;
 using NorvoNo.Services.Products;
 using NorvoNo.Services.Settings;
+using NorvoNo.ViewModels.Base;
 using Xamarin.Forms;
 
 namespace NorvoNo.Services.MasterData
@@ -30,7 +31,7 @@ namespace NorvoNo.Services.MasterData
         {
             // An async handler, so a host that counts pending async-void operations waits for the
             // download; the work itself runs off the main thread (ConfigureAwait(false)).
-            MessagingCenter.Subscribe<DownloadAuthors>(this, "DownloadAuthors", async message =>
+            MessagingCenter.Subscribe<DownloadAuthors>(this, MessageKeys.DownloadAuthors, async message =>
             {
                 await DownloadAndNotify();
             });
@@ -46,7 +47,7 @@ namespace NorvoNo.Services.MasterData
                 {
                     _settingsService.MasterDataDbUpdateAt = DateTime.Now;
                 }
-                MessagingCenter.Send(new DownloadComplete(), "DownloadComplete");
+                MessagingCenter.Send(new DownloadComplete(), MessageKeys.DownloadComplete);
             });
         }
 
